@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HiScoreTableDataTodays : HiScoreTableDataGlobal
+{
+	public HiScoreTableDataTodays( string title, MonoBehaviour obj) : base(title, obj)
+	{
+		bTodaysOnly = true;
+	}	
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace CyraRel 
+{
+	// Empty Class
+
+	
+	public class HTEmpty
+	{
+		
+	}
+}

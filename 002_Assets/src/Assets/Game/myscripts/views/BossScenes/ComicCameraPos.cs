@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ComicCameraPos : MonoBehaviour {
+	
+	public int			ComicFrame;
+	public float		WaitTime;
+	
+	public float	MoveDuration;
+}

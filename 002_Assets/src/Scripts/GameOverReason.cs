@@ -1,0 +1,7 @@
+public enum GameOverReason
+{
+	None,
+	Mines,
+	TimeUp,
+	Complete
+};

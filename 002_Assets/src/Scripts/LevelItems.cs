@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelItems : MonoBehaviour 
+{
+	public GemScript[] m_Rocks;
+}

@@ -69,7 +69,7 @@ public class BombsBobbingUpAnim : MonoBehaviour
 
 		m_BombsToBobUp = new List<CellScript>();
 		
-		int gridWidth = GameScript.gridWidth;
+		int gridWidth = GameScript.gridSize;
 		for (int col = 0; col < gridWidth; col++)
 		{
 			for (int row = gridWidth - 1; row >= 0; row--)
@@ -131,7 +131,7 @@ public class BombsBobbingUpAnim : MonoBehaviour
 
 	public void ShowGameGems()
 	{
-		int gridWidth = GameScript.gridWidth;
+		int gridWidth = GameScript.gridSize;
 
 		for (int row = 0; row < gridWidth; row++)
 		{

@@ -26,7 +26,7 @@ public class MapPage : MonoBehaviour {
         {
 	        foreach(LocationMarkerScript marker in m_LocationMarkers)
             {
-                Progression.LevelProgress progress=Settings.progressionData.getLevelProgress(locationIndex,marker.levelNo);
+                Progression.LevelProgress progress=Settings.progressionData.getLevelProgress(locationIndex,marker.levelId);
 	        
                 marker.initialise(m_Location,progress);
 	        }

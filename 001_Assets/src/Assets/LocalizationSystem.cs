@@ -10,7 +10,11 @@ public class LocalizationSystem : MonoBehaviour
 	{
 		FRONTEND = 0,
 		TRC,
-		CREDITS
+		CREDITS,
+		Plural = FRONTEND,
+		Default = FRONTEND,
+		None = FRONTEND,
+		Text = FRONTEND
 	}
 
 	public enum LanguageType
@@ -327,6 +331,11 @@ public class LocalizationSystem : MonoBehaviour
 
 		return stuff;
 	}
+
+    public string getLocalizedString( string strID )
+    {
+        return getLocalizedString( strID, LocalizedType.FRONTEND );
+    }
 
     public string getLocalizedString( string strID, LocalizationSystem.LocalizedType eType )
     {

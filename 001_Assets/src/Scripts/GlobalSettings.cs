@@ -11,7 +11,13 @@ public class GlobalSettings
 	{
 		On,
 		Off,
-		NumSettings
+		NumSettings,
+		VOL_ON = On,
+		FULL_VOLUME = On,
+		VOL_OFF = Off,
+		Mute = Off,
+		MUTE_ALL = Off,
+		SfxMusicOff = Off
 	}
 	
 	static VolumeSetting eVolumeSetting = VolumeSetting.On;

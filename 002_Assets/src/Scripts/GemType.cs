@@ -23,6 +23,7 @@ public enum GemType
 	Rock = 100,
 
 	Power = 200,
+	SpecialGem = Power,
 	Lazer,
 	Hyper,
 	

@@ -618,7 +618,7 @@ public class EndOfLevelScript : StateMachine<EndOfLevelScript>
         m_bNextLevelUnlocked = Settings.progressionData.IsNextLevelUnlocked(progressEnd);
         m_bShowHigh5Anim = false;
         if ( (Settings.progressionData.IsFinalLevelAtLocation(progressEnd)) &&
-            (Settings.Location >= GameScript.eLocation.Greenland) && (progressEnd.stars > 0))
+            (Settings.Location >= Settings.Locations.Antarctic) && (progressEnd.stars > 0))
         {
             m_bNextLevelUnlocked = true;
             m_bShowHigh5Anim = true;

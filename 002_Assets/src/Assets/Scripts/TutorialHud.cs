@@ -174,7 +174,7 @@ public class TutorialHud : MonoBehaviour
 
     public static void LevelSelectedOnMap()
     {
-        if (Settings.Location == Settings.Locations.TheBay &&
+        if (Settings.Location == Settings.Locations.MiamiKeys &&
             Settings.Level == 0)
 		{
 			// Reset those tutorials that occur at the start of the first level

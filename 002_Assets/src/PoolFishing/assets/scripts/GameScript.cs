@@ -432,7 +432,7 @@ public class GameScript : StateMachine<GameScript>
 		{
 			hudScript.m_LoadingScreen.gameObject.SetActiveRecursively( true );
 			
-			hudScript.m_LoadingScreen.SceneToLoad = sceneToLoad;
+			hudScript.m_LoadingScreen.sceneToLoad = sceneToLoad;
 			
 			EnableGameCameras( false );
 		}
@@ -2935,7 +2935,7 @@ public class GameScript : StateMachine<GameScript>
 							topPosY = fPosY;
 							extraTime = 0.0f;
 							
-							GemScript.MoveData[] moveData = topCell.gem.moves;
+							List<GemScript.MoveData> moveData = topCell.gem.moves;
 							
 							foreach ( GemScript.MoveData curMove in moveData )
 							{
@@ -3828,7 +3828,7 @@ public class GameScript : StateMachine<GameScript>
 		if ( ( hudScript != null ) &&
 			 ( hudScript.m_Tutorial != null ) )
 		{
-			hudScript.m_Tutorial.ShowTutorialIfFirstTime( this, tutorialID, contextObj );
+			hudScript.m_Tutorial.ShowTutorialIfFirstTime( this, tutorialID, contextObj, null );
 		}
 	}
 	

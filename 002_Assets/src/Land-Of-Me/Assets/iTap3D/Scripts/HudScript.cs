@@ -18,7 +18,7 @@ public class HudScript : MonoBehaviour
 
 	public PauseMenuScript pauseMenu;
 
-	public LoadingScreen m_LoadingScreen;
+	public LoadingScript m_LoadingScreen;
 
 	public GameTimer m_GameTimer;
 

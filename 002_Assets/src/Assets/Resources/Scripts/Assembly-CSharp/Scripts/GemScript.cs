@@ -357,7 +357,7 @@ public class GemScript : MonoBehaviour
 
 	public bool isGem()
 	{
-		return gemType != GemType.Unknown && gemType < GemType.Unknown;
+		return gemType >= GemType.Gem0 && gemType <= GemType.LastNormalGem;
 	}
 	
 	public bool isMoveable()

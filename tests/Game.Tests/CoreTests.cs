@@ -1,0 +1,177 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The first commit's own library code as the game joins it: messages, hi-score data, splines,
+// plane meshes and panel navigation.
+public class CoreTests : GameTest
+{
+	class Counter : StateMachine<Counter>
+	{
+		public int m_Restarts;
+		public override Counter getOwner() { return this; }
+	}
+
+	class Counting : State<Counter>
+	{
+		public override void Enter(Counter entity) { }
+		public override void Execute(Counter entity, float fTime) { }
+		public override void Exit(Counter entity) { }
+		public override bool OnMessage(Counter entity, Message msg)
+		{
+			if (msg.m_Hash != Hash.MakeHash("Restart")) return false;
+			entity.m_Restarts++;
+			entity.ChangeState(new Restarted());
+			return true;
+		}
+	}
+
+	class Restarted : Counting
+	{
+		public override bool OnMessage(Counter entity, Message msg) { return false; }
+	}
+
+	[Fact]
+	public void DispatcherMessageReachesTheCurrentStateByName()
+	{
+		Counter counter = new GameObject("Counter").AddComponent<Counter>();
+		counter.ChangeState(new Counting());
+
+		Dispatcher.SendMessage(counter, counter, Hash.MakeHash("Recast"));
+		Assert.IsType<Counting>(counter.m_currentState);
+		Dispatcher.SendMessage(counter, counter, Hash.MakeHash("Restart"));
+
+		Assert.Equal(1, counter.m_Restarts);
+		Assert.IsType<Restarted>(counter.m_currentState);
+	}
+
+	[Fact]
+	public void ParseScoresReadsTheServerReply()
+	{
+		HiScoreData[] scores = HiScoreData.parseScores("total=25&first=10&profile_index=12&scores=2&name=Ann&score0=900&score1=3&data=7&name=Bob&score0=450");
+
+		Assert.Equal(2, scores.Length);
+		Assert.Equal("Ann", scores[0].name);
+		Assert.Equal(900, scores[0].score0);
+		Assert.Equal(3, scores[0].score1);
+		Assert.Equal(7, scores[0].data);
+		Assert.Equal(450, scores[1].score0);
+		Assert.Equal(12, HiScoreData.profileScore);
+	}
+
+	[Fact]
+	public void TablePagesWithinItsDataAndInsertsAScoreInOrder()
+	{
+		HiScoreTableData table = new HiScoreTableData("Global", null);
+		table.scores = new HiScoreData[20];
+		for (int i = 0; i < 20; i++) table.scores[i] = new HiScoreData { score0 = 1000 - i * 10 };
+		table.totalScores = 20;
+
+		Assert.True(table.Down(10));
+		Assert.Equal(10, table.currentIndex);
+		Assert.True(table.Down(10));
+		Assert.Equal(10, table.currentIndex);
+		Assert.True(table.Up(5));
+		Assert.Equal(5, table.currentIndex);
+		Assert.False(table.Down(30));
+
+		Assert.Equal(2, table.addScore(new HiScoreData { name = "New", score0 = 985 }));
+		Assert.Equal("New", table.scores[2].name);
+		Assert.Equal(980, table.scores[3].score0);
+		Assert.Equal(820, table.scores[19].score0);
+		Assert.Equal(-1, table.addScore(new HiScoreData { score0 = 1 }));
+	}
+
+	[Fact]
+	public void SplinePassesThroughItsPointsAndMeasuresItsLength()
+	{
+		Spline spline = new Spline();
+		spline.transforms = new Transform[3];
+		for (int i = 0; i < 3; i++)
+		{
+			spline.transforms[i] = new GameObject("Point").transform;
+			spline.transforms[i].position = new Vector3(i * 2, 0, 0);
+		}
+		spline.initialiseSpline();
+
+		Assert.Equal(4.0f, spline.Length, 2);
+		Assert.Equal(0.0f, spline.getPosition(0).x, 3);
+		Assert.Equal(2.0f, spline.getPosition(0.5f).x, 2);
+		Assert.Equal(4.0f, spline.getPosition(1).x, 3);
+		Assert.Equal(0.0f, spline.getPosition(0.3f).y, 3);
+	}
+
+	[Fact]
+	public void PlaneMeshBuildsAQuadOrANineSliceAnchored()
+	{
+		GameObject go = new GameObject("Plane");
+		go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>();
+		PlaneMesh plane = go.AddComponent<PlaneMesh>();
+		plane.Width = 4;
+		plane.Height = 2;
+		plane.actualWidth = 4;
+		plane.actualHeight = 2;
+		plane.addMesh();
+
+		Mesh quad = go.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(4, quad.vertices.Length);
+		Assert.Equal(6, quad.triangles.Length);
+		Assert.Equal(4.0f, quad.bounds.size.x, 3);
+		Assert.Equal(0.0f, quad.bounds.center.x, 3);
+
+		plane.cornerSize = 0.5f;
+		plane.anchor = TextAnchor.LowerLeft;
+		plane.addMesh();
+
+		Mesh nine = go.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(16, nine.vertices.Length);
+		Assert.Equal(54, nine.triangles.Length);
+		Assert.Equal(2.0f, nine.bounds.center.x, 3);
+	}
+
+	[Fact]
+	public void PanelManagerMovesToANamedPanelThroughItsTransitionAndBack()
+	{
+		FrontEndPanelManager manager = null;
+		FrontEndPanel first = null, second = null;
+		Engine.RegisterScene("Panels", delegate
+		{
+			manager = new GameObject("Manager").AddComponent<FrontEndPanelManager>();
+			first = Panel("First", manager.transform);
+			second = Panel("Second", manager.transform);
+			manager.Panels = new[] { first, second };
+		});
+		Engine.LoadScene("Panels");
+		Engine.RunFor(0.1f);
+		Assert.Same(first, manager.ActivePanel);
+		Assert.True(first.gameObject.active);
+		Assert.False(second.gameObject.active);
+
+		manager.gotoPanel("SECOND");
+		Engine.Step();
+		Assert.True(second.gameObject.active);
+		Assert.True(first.gameObject.active);
+		Engine.RunFor(0.5f);
+		Assert.Same(second, manager.ActivePanel);
+		Assert.False(first.gameObject.active);
+
+		manager.goBack();
+		Engine.RunFor(0.5f);
+		Assert.Same(first, manager.ActivePanel);
+		Assert.False(second.gameObject.active);
+		Assert.False(manager.hasHistory());
+	}
+
+	static FrontEndPanel Panel(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		FrontEndPanel panel = go.AddComponent<FrontEndPanel>();
+		panel.enterForwards = new AnimationClip("enter", 0.25f);
+		panel.leaveForwards = new AnimationClip("leave", 0.25f);
+		panel.enterBackwards = panel.enterForwards;
+		panel.leaveBackwards = panel.leaveForwards;
+		return panel;
+	}
+}

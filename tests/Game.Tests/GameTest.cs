@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts a fresh player with its own PlayerPrefs file and a seeded Random,
+// and the game's settings loaded from that file.
+public abstract class GameTest : IDisposable
+{
+	protected readonly List<string> Log = new List<string>();
+	readonly string m_PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+
+	protected GameTest()
+	{
+		Engine.Reset();
+		Engine.SetPlayerPrefsFile(m_PrefsFile);
+		Engine.OnLog = Log.Add;
+		Engine.SeedRandom(1);
+		Settings.bInitialised = false;
+		Settings.initialise();
+	}
+
+	// Settings as the next start of the game reads them from the same PlayerPrefs file
+	protected void Restart()
+	{
+		Engine.Reset();
+		Engine.SetPlayerPrefsFile(m_PrefsFile);
+		Settings.bInitialised = false;
+		Settings.initialise();
+	}
+
+	public void Dispose()
+	{
+		Assert.Empty(Engine.Exceptions);
+		Engine.Reset();
+		File.Delete(m_PrefsFile);
+	}
+}

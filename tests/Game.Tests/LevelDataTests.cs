@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The level file, the player's progression and the gadget palette.
+public class LevelDataTests : GameTest
+{
+	[Fact]
+	public void LevelFileHasFourLocationsAFishCatalogueAndEveryKindOfGridItem()
+	{
+		FishingTrip trip = Settings.gameLevelData;
+		Assert.Equal((int)Settings.Locations.NumLocations, trip.Groups.Count);
+		Assert.True(trip.Groups[0].Levels.Count >= 4);
+		Assert.Equal(15, trip.Fish.Count);
+		for (int i = 0; i < trip.Fish.Count; i++) Assert.Equal(i, trip.Fish[i].Index);
+		Assert.True(trip.PerSecondBonus > 0 && trip.PowerNetBonus > 0 && trip.AquaGrabBonus > 0 && trip.ElectroZapBonus > 0);
+
+		Level trapped = Settings.getLevel((int)Settings.Locations.YellowSea, 0);
+		Assert.Same(trapped, Settings.CurrentLevel);
+		GridItem candidate = trapped.GridItems.Find(item => item.Type == GridItem.eType.Candidate);
+		Assert.Equal(64, trapped.Grid.Length);
+		bool besideRock = trapped.Grid[candidate.GridPosX - 1 + candidate.GridPosY * 8] != 0 || trapped.Grid[candidate.GridPosX + 1 + candidate.GridPosY * 8] != 0;
+		Assert.True(besideRock);
+		Assert.Contains(trapped.ActiveFish, af => af.Fish.Index == candidate.Index);
+
+		List<GridItem> frozen = Settings.getLevel((int)Settings.Locations.Antarctic, 0).GridItems;
+		Assert.True(frozen.TrueForAll(item => item.Type == GridItem.eType.IceBlockFish));
+		Assert.Contains(frozen, item => (item.GridPosX < 0 || item.GridPosX >= 8) && item.StartTime > 0);
+
+		foreach (LevelGroup group in trip.Groups)
+			foreach (Level level in group.Levels)
+				Assert.NotEqual(level.Name, LocalizationSystem.getSingleton.getLocalizedString(level.Name));
+	}
+
+	[Fact]
+	public void NewGameOpensOnlyTheFirstDayAndDaysOpenInOrderAcrossLocations()
+	{
+		Progression progression = Settings.progressionData;
+		Progression.LevelProgress first = progression.getLevelProgress(0, 0);
+		Assert.True(first.unlocked);
+		Assert.False(progression.getLevelProgress(0, 1).unlocked);
+		Assert.False(progression.getLevelProgress(1, 0).unlocked);
+		Assert.Equal(0, progression.GetHighestLocationUnlockedByPlayer());
+		Assert.Same(first, progression.getLevelProgress(Settings.getLevel(0, 0)));
+
+		Assert.False(progression.IsNextLevelUnlocked(first));
+		progression.unLockNextLevel(first);
+		Assert.True(progression.IsNextLevelUnlocked(first));
+		Assert.True(progression.getLevelProgress(0, 1).unlocked);
+
+		int finalDay = Settings.gameLevelData.Groups[0].Levels.Count - 1;
+		Progression.LevelProgress final = progression.getLevelProgress(0, finalDay);
+		Assert.True(progression.IsFinalLevelAtLocation(final));
+		Assert.False(progression.IsFinalLevelAtLocation(first));
+		Assert.False(progression.IsLocationTrophyAwarded(0));
+		progression.unLockNextLevel(final);
+		Assert.True(progression.getLevelProgress(1, 0).unlocked);
+		Assert.True(progression.IsLocationTrophyAwarded(0));
+		Assert.Equal(1, progression.GetHighestLocationUnlockedByPlayer());
+
+		Progression.LevelProgress last = progression.getLevelProgress(3, Settings.gameLevelData.Groups[3].Levels.Count - 1);
+		progression.unLockNextLevel(last);
+		Assert.False(progression.IsNextLevelUnlocked(last));
+	}
+
+	[Fact]
+	public void ProgressAndSeenTutorialsSurviveARestart()
+	{
+		Progression.LevelProgress first = Settings.progressionData.getLevelProgress(0, 0);
+		first.score = 1234;
+		first.stars = 2;
+		first.timeTaken = 61.5f;
+		Settings.progressionData.unLockNextLevel(first);
+		Settings.progressionData.SetHaveSeenTutorial(TutorialHud.eTutorialID.Tut04_RecastIntro, true);
+		Settings.progressionData.Save();
+
+		Restart();
+
+		Progression.LevelProgress reloaded = Settings.progressionData.getLevelProgress(0, 0);
+		Assert.Equal(1234, reloaded.score);
+		Assert.Equal(2, reloaded.stars);
+		Assert.Equal(61.5f, reloaded.timeTaken, 3);
+		Assert.True(Settings.progressionData.getLevelProgress(0, 1).unlocked);
+		Assert.True(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut04_RecastIntro));
+		Assert.False(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut05_TrappedFish));
+	}
+
+	[Fact]
+	public void PaletteChargesAreDraggedIntoTheColumnsPotsOnlyWhileThereAreAny()
+	{
+		ItemPaletteScript palette = null;
+		CellScript cell = null;
+		Engine.RegisterScene("Palette", delegate
+		{
+			GameObject cameraObject = new GameObject("Main Camera");
+			cameraObject.tag = "MainCamera";
+			cameraObject.transform.position = new Vector3(0, 0, -10);
+			Camera camera = cameraObject.AddComponent<Camera>();
+			camera.orthographic = true;
+
+			GameObject gameObject = new GameObject("Game");
+			gameObject.active = false;
+			GameScript game = gameObject.AddComponent<GameScript>();
+			game.hudScript = gameObject.AddComponent<HudScript>();
+
+			palette = new GameObject("Palette").AddComponent<ItemPaletteScript>();
+			GemType[] kinds = { GemType.Power, GemType.Lazer, GemType.Hyper };
+			palette.items = new ItemScript[3];
+			for (int i = 0; i < 3; i++)
+			{
+				palette.items[i] = Place<ItemScript>("Gadget" + i, new Vector3(i * 2 - 2, -4, 0));
+				palette.items[i].gemType = kinds[i];
+			}
+			palette.slots = new LobsterPot[8];
+			for (int col = 0; col < 8; col++) palette.slots[col] = Place<LobsterPot>("Pot" + col, new Vector3(col * 0.9f - 3.15f, 4, 0));
+			cell = Place<CellScript>("Cell", new Vector3(1.35f, 0, 0));
+			cell.x = 5;
+			palette.setAvailable(Settings.getLevel(0, 0), game);
+		});
+		Engine.LoadScene("Palette");
+		Camera cam = Camera.main;
+
+		Pointer.Drag(cam.WorldToScreenPoint(palette.items[0].transform.position), cam.WorldToScreenPoint(palette.slots[2].transform.position));
+		Assert.True(palette.slots[2].isEmpty());
+
+		palette.addItem(GemType.Power, Vector3.zero);
+		palette.addItem(GemType.Hyper, Vector3.zero);
+		Assert.Equal(1, palette.items[0].count);
+		Assert.Equal(1, palette.items[2].count);
+
+		Vector3 home = palette.items[0].transform.position;
+		Pointer.Drag(cam.WorldToScreenPoint(home), cam.WorldToScreenPoint(palette.slots[2].transform.position));
+		Assert.Same(palette.items[0], palette.slots[2].item);
+		Assert.Equal(0, palette.items[0].count);
+		Assert.Equal(home.x, palette.items[0].transform.position.x, 3);
+
+		Pointer.Drag(cam.WorldToScreenPoint(palette.items[2].transform.position), cam.WorldToScreenPoint(cell.transform.position));
+		Assert.Equal(GemType.Hyper, palette.slots[5].item.gemType);
+
+		palette.slots[5].clearItem();
+		Assert.True(palette.slots[5].isEmpty());
+	}
+
+	static T Place<T>(string name, Vector3 position) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.8f);
+		return go.AddComponent<T>();
+	}
+}

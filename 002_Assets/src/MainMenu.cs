@@ -51,6 +51,10 @@ public class MainMenu : MonoBehaviour {
     private void OnCredits(FrontEndItem item) {
         item.gotoPanel("CreditsScreen");		
     }
+
+    private void OnOptions(FrontEndItem item) {
+        item.gotoPanel("Options");
+    }
     private void OnFacebook(FrontEndItem item) {
         OpenFacebookURL();
     }

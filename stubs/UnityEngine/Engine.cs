@@ -463,7 +463,7 @@ namespace UnityEngine
 				foreach (KeyValuePair<object, object> pair in map)
 				{
 					Component from = pair.Key as Component;
-					if (from == null) continue;
+					if (from == null || from is Transform) continue;
 					Component to = (Component)pair.Value;
 					to.CopyFrom(from, remap);
 					if (from.GetType().Assembly != typeof(Engine).Assembly)

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public sealed class GameObject : Object
 	{
-		internal string m_Name;
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_Active = true;
 		internal bool m_DontDestroyOnLoad;

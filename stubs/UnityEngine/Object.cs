@@ -8,7 +8,7 @@ namespace UnityEngine
 	public class Object
 	{
 		internal bool m_Destroyed;
-		private string m_Name = "";
+		internal string m_Name = "";
 
 		public string name
 		{

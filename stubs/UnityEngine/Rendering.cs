@@ -215,6 +215,7 @@ namespace UnityEngine
 		public float fieldOfView = 60;
 		public float nearClipPlane = 0.3f;
 		public float depth;
+		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		float m_Aspect = -1;
 

@@ -336,6 +336,12 @@ public class FrontEndPanelManager : MonoBehaviour
 		}
 	}
 
+	//Menu Item functions
+	private void OnBack(FrontEndItem item)
+	{
+		item.goBack();
+	}
+
 	public bool hasHistory()
 	{
 		if (m_CurrentIndex > 0 || (ActivePanel != null && ActivePanel.defaultBack != null && ActivePanel.defaultBack != string.Empty) )

@@ -19,7 +19,7 @@ public static class Look
 				Vector3 at;
 				if (r == null || !r.enabled || !Sees(cam, go, out at)) continue;
 				TextMesh text = go.GetComponent<TextMesh>();
-				string shown = text != null ? text.text.Replace("\n", " / ") : go.name + Describe(r.sharedMaterial);
+				string shown = text != null ? text.text.Replace("\n", " / ") : go.name + Describe(r.sharedMaterial, go.name);
 				if (shown.Length > 0) items.Add(new KeyValuePair<Vector3, string>(at, shown));
 			}
 			items.Sort((a, b) => a.Key.y != b.Key.y ? b.Key.y.CompareTo(a.Key.y) : a.Key.x.CompareTo(b.Key.x));
@@ -61,10 +61,10 @@ public static class Look
 			&& at.x >= 0 && at.x <= UnityEngine.Screen.width && at.y >= 0 && at.y <= UnityEngine.Screen.height;
 	}
 
-	static string Describe(Material m)
+	static string Describe(Material m, string objectName)
 	{
 		if (m == null) return "";
 		if (m.mainTexture != null && m.mainTexture.name.Length > 0) return " [" + m.mainTexture.name + "]";
-		return m.name.Length > 0 ? " [" + m.name + "]" : "";
+		return m.name.Length > 0 && !m.name.Equals(objectName, StringComparison.OrdinalIgnoreCase) ? " [" + m.name + "]" : "";
 	}
 }

@@ -23,6 +23,7 @@ namespace UnityEngine
 	{
 		internal AnimationClip m_Clip;
 		internal bool m_Playing;
+		internal float m_FadeOut;
 		public string name;
 		public float time;
 		public float speed = 1;
@@ -88,14 +89,29 @@ namespace UnityEngine
 			if (state == null || !gameObject.active) return false;
 			foreach (AnimationState s in m_States)
 				if (s != state) { s.m_Playing = false; s.time = 0; }
+			return Start(state);
+		}
+
+		static bool Start(AnimationState state)
+		{
 			if (!state.m_Playing) { state.m_Playing = true; state.time = 0; }
+			state.m_FadeOut = 0;
 			return true;
 		}
-		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fadeLength) { Play(name); }
+
+		// The others go on playing while they fade out, and stop when faded
+		public void CrossFade(string name) { CrossFade(name, 0.3f); }
+		public void CrossFade(string name, float fadeLength)
+		{
+			AnimationState state = this[name];
+			if (state == null || !gameObject.active) return;
+			foreach (AnimationState s in m_States)
+				if (s != state && s.m_Playing && s.m_FadeOut <= 0) s.m_FadeOut = Math.Max(fadeLength, 1e-4f);
+			Start(state);
+		}
 		public void Stop()
 		{
-			foreach (AnimationState s in m_States) { s.m_Playing = false; s.time = 0; }
+			foreach (AnimationState s in m_States) { s.m_Playing = false; s.time = 0; s.m_FadeOut = 0; }
 		}
 
 		internal void Advance(float dt)
@@ -106,6 +122,12 @@ namespace UnityEngine
 				if (!s.m_Playing) continue;
 				float before = s.time;
 				s.time += dt * s.speed;
+				if (s.m_FadeOut > 0 && (s.m_FadeOut -= dt) <= 0)
+				{
+					s.m_Playing = false;
+					s.time = 0;
+					continue;
+				}
 				foreach (KeyValuePair<float, string> e in s.m_Clip.events)
 					if (before < e.Key && s.time >= e.Key)
 						gameObject.SendMessage(e.Value, null, SendMessageOptions.RequireReceiver);

@@ -127,11 +127,17 @@ namespace UnityEngine
 			return true;
 		}
 
+		// Marks an object and its children as a prefab, an asset that the scene only clones
+		public static void MakePrefab(GameObject go)
+		{
+			go.m_IsPrefab = true;
+		}
+
 		public static GameObject[] Objects()
 		{
 			List<GameObject> live = new List<GameObject>();
 			foreach (GameObject go in s_Objects)
-				if (!go.m_Destroyed) live.Add(go);
+				if (!go.m_Destroyed && !go.InPrefab) live.Add(go);
 			return live.ToArray();
 		}
 
@@ -174,7 +180,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in s_Objects.ToArray())
 			{
-				if (go.m_Destroyed || !go.m_Active) continue;
+				if (go.m_Destroyed || !go.m_Active || go.InPrefab) continue;
 				foreach (Component c in go.m_Components.ToArray())
 					if (!c.m_Destroyed && type.IsInstanceOfType(c))
 						yield return c;
@@ -204,7 +210,7 @@ namespace UnityEngine
 		static void Awaken(Component c)
 		{
 			GameObject go = c.m_GameObject;
-			if (c.m_Destroyed || go.m_Destroyed || !go.m_Active) return;
+			if (c.m_Destroyed || go.m_Destroyed || !go.m_Active || go.InPrefab) return;
 			if (!c.m_Awoken)
 			{
 				c.m_Awoken = true;
@@ -226,6 +232,7 @@ namespace UnityEngine
 		{
 			if (go.m_Active == value) return;
 			go.m_Active = value;
+			if (go.InPrefab) return;
 			if (s_Suspended > 0)
 			{
 				if (value) s_Created.Add(go);
@@ -251,7 +258,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(MonoBehaviour mb)
 		{
-			if (s_Suspended > 0 || !mb.m_Awoken || !mb.m_GameObject.m_Active || mb.m_Destroyed) return;
+			if (s_Suspended > 0 || !mb.m_Awoken || !mb.m_GameObject.m_Active || mb.m_Destroyed || mb.m_GameObject.InPrefab) return;
 			if (mb.enabled && !mb.m_OnEnableCalled)
 			{
 				mb.m_OnEnableCalled = true;
@@ -330,7 +337,7 @@ namespace UnityEngine
 
 		internal static int Deliver(GameObject go, string name, object argument)
 		{
-			if (go == null || !go.m_Active) return 0;
+			if (go == null || !go.m_Active || go.InPrefab) return 0;
 			int received = 0;
 			foreach (Component c in go.m_Components.ToArray())
 			{

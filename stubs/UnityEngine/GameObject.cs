@@ -9,6 +9,17 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_Active = true;
 		internal bool m_DontDestroyOnLoad;
+		// A prefab is an asset: never awoken or updated, out of every search, only cloned
+		internal bool m_IsPrefab;
+		internal bool InPrefab
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.m_Parent)
+					if (t.gameObject.m_IsPrefab) return true;
+				return false;
+			}
+		}
 
 		public int layer;
 		public string tag = "Untagged";

@@ -49,7 +49,7 @@ public static partial class Scenes
 		GameObject frozen = Prefab("FrozenFish");
 		game.frozenFish = new GemScript[15];
 		for (int i = 0; i < 15; i++) game.frozenFish[i] = Gem("FrozenFish" + i, frozen.transform, (GemType)i, game.sfxScript);
-		game.bombObject = Bomb(game.sfxScript);
+		game.bombObject = Bomb(game.items.transform, game.sfxScript);
 		game.m_LevelItems = new LevelItems[4];
 		for (int location = 0; location < 4; location++)
 		{
@@ -141,12 +141,13 @@ public static partial class Scenes
 		return gem;
 	}
 
-	static GemScript Bomb(SfxScript sfx)
+	static GemScript Bomb(Transform items, SfxScript sfx)
 	{
-		GemScript bomb = Gem("Mine", Prefab("Mines").transform, GemType.Bomb, sfx);
+		GemScript bomb = Gem("Mine", items, GemType.Bomb, sfx);
 		BombWarning warning = bomb.gameObject.AddComponent<BombWarning>();
 		warning.m_Renderer = bomb.gemImage.GetComponent<MeshRenderer>();
 		warning.m_SpriteAnim = bomb.gemImage.AddComponent<SpriteAnimation>();
+		bomb.gemImage.AddComponent<AnimMaterialProperty>();
 		warning.m_BombTexGreen = new Texture2D("mine_green");
 		warning.m_BombTexRed = new Texture2D("mine_red");
 		warning.m_DangerSound = Kit.Sound("mine_danger");

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static HudScript Hud(GameObject root, Camera hudCamera, GameScript game, OceanScript ocean)
+	static HudScript Hud(GameObject root, Camera hudCamera, Camera menuCamera, GameScript game, OceanScript ocean)
 	{
 		Transform t = root.transform;
 		HudScript hud = root.AddComponent<HudScript>();
@@ -24,11 +24,11 @@ public static partial class Scenes
 		hud.m_PauseButton = Kit.Button("PauseButton", panel.transform, 330, 470, "pause").gameObject;
 		hud.m_PauseButton.GetComponent<BoxCollider>().size = new Vector3(90, 70, 10);
 
-		hud.m_RecastButtonRoot = Kit.Obj("Recast", panel.transform, -300, -330);
+		hud.m_RecastButtonRoot = Kit.Obj("Recast", panel.transform, -300, -380);
 		hud.m_RecastButtonRoot.AddComponent<Animation>().AddClip(new AnimationClip("WidgetItemWiggle", 1, true), "WidgetItemWiggle");
 		hud.m_RecastButtonRoot.animation.playAutomatically = false;
 		hud.m_RecastButton = Kit.Button("RecastButton", hud.m_RecastButtonRoot.transform, 0, 0, "recast");
-		hud.m_RecastButton.GetComponent<BoxCollider>().size = new Vector3(120, 90, 10);
+		hud.m_RecastButton.GetComponent<BoxCollider>().size = new Vector3(110, 70, 10);
 		hud.m_RecastButton.gameObject.AddComponent<Animation>().clip = Kit.Clip("recast_press", 0.4f);
 		hud.m_RecastButton.animation.playAutomatically = false;
 		PlaneMesh fill = Kit.Plane("RecastFill", hud.m_RecastButtonRoot.transform, 0, -40, "recast_fill");
@@ -39,7 +39,7 @@ public static partial class Scenes
 		hud.m_RecastRechargeColourIsReady = Color.white;
 		hud.m_RecastRechargeColourNotReady = new Color(0.5f, 0.5f, 0.5f, 1);
 
-		hud.m_DailyCatch = Kit.Obj("DailyCatch", t, -60, -430).AddComponent<DailyCatchScript>();
+		hud.m_DailyCatch = Kit.Obj("DailyCatch", t, -160, -465).AddComponent<DailyCatchScript>();
 		for (int i = 0; i < 5; i++) CatchItem("CatchItem" + i, hud.m_DailyCatch.transform, i * 110, 0);
 		hud.m_ItemPalette = Palette(t, hudCamera);
 
@@ -57,11 +57,13 @@ public static partial class Scenes
 		hud.m_EndOfLevel = EndOfLevel(t, game);
 		hud.m_EndOfGame = Overlay<EndOfGameScript>("EndOfGame", t, hudCamera, "end_of_game", "Buy", "ReturnToMap");
 		hud.m_GameUnlicensed = Overlay<GameUnlicensedScript>("GameUnlicensed", t, hudCamera, "unlicensed", "Facebook", "ReturnToMap");
-		hud.pauseMenu = Overlay<PauseMenuScript>("PauseMenu", t, hudCamera, "paused", "Continue", "Restart", "HowToPlay", "Quit");
-		hud.pauseMenu.m_HelpScreenInGame = Overlay<HelpScreenScriptInGame>("HelpInGame", t, hudCamera, "how_to_play", "Back");
+		GameObject menus = Kit.Obj("Menus", null, HudX, 0);
+		menus.layer = MenuLayer;
+		hud.pauseMenu = Overlay<PauseMenuScript>("PauseMenu", menus.transform, menuCamera, "paused", "Continue", "Restart", "HowToPlay", "Quit");
+		hud.pauseMenu.m_HelpScreenInGame = Overlay<HelpScreenScriptInGame>("HelpInGame", menus.transform, menuCamera, "how_to_play", "Back");
 		hud.pauseMenu.m_HelpScreenInGame.m_HelpImage = Kit.Sprite("HelpImage", hud.pauseMenu.m_HelpScreenInGame.transform, 0, 150, "help");
 		hud.pauseMenu.m_HelpScreenInGame.gameObject.SetActiveRecursively(false);
-		hud.m_LoadingScreen = Overlay<LoadingScript>("LoadingScreen", t, hudCamera, "loading");
+		hud.m_LoadingScreen = Overlay<LoadingScript>("LoadingScreen", menus.transform, menuCamera, "loading");
 		hud.m_LoadingScreen.gameObject.SetActiveRecursively(false);
 		return hud;
 	}
@@ -70,6 +72,7 @@ public static partial class Scenes
 	{
 		GameObject go = Kit.Obj(name, parent, x, y);
 		go.AddComponent<AudioSource>().clip = Kit.Sound("timer_warning");
+		go.GetComponent<AudioSource>().loop = true;
 		go.AddComponent<Animation>().clip = Kit.Clip("GameTimerPound", 0.5f);
 		go.animation.playAutomatically = false;
 		GameTimer timer = go.AddComponent<GameTimer>();
@@ -98,7 +101,7 @@ public static partial class Scenes
 
 	static ItemPaletteScript Palette(Transform parent, Camera hudCamera)
 	{
-		ItemPaletteScript palette = Kit.Obj("Palette", parent, 120, -330).AddComponent<ItemPaletteScript>();
+		ItemPaletteScript palette = Kit.Obj("Palette", parent, 60, -380).AddComponent<ItemPaletteScript>();
 		palette.m_Camera = hudCamera;
 		GemType[] kinds = { GemType.Power, GemType.Lazer, GemType.Hyper };
 		string[] names = { "PowerNet", "AquaGrab", "ElectroZapper" };
@@ -106,7 +109,7 @@ public static partial class Scenes
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject go = Kit.Sprite(names[i], palette.transform, i * 120, 0, "").gameObject;
-			go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 10);
+			go.AddComponent<BoxCollider>().size = new Vector3(90, 70, 10);
 			go.AddComponent<Animation>().AddClip(new AnimationClip("WidgetItemWiggle", 1, true), "WidgetItemWiggle");
 			go.animation.playAutomatically = false;
 			palette.items[i] = go.AddComponent<ItemScript>();

@@ -5,6 +5,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	const int HudLayer = 8;
+	const int MenuLayer = 9;
 	const float HudX = 5000;
 	static readonly string[] LocationKeys = { "miamikeys", "ciscopier", "yellowsea", "antarctic" };
 
@@ -13,11 +14,16 @@ public static partial class Scenes
 		Kit.Start();
 
 		Camera gameCamera = Kit.Camera("Main Camera", 512, true);
-		gameCamera.cullingMask = ~(1 << HudLayer);
+		gameCamera.cullingMask = ~((1 << HudLayer) | (1 << MenuLayer));
 		Camera hudCamera = Kit.Camera("HUD Camera", 512, false);
 		hudCamera.transform.position = new Vector3(HudX, 0, -100);
 		hudCamera.depth = 1;
 		hudCamera.cullingMask = 1 << HudLayer;
+		// the pause menu, its help and the loading screen stay seen while the game's cameras are off
+		Camera menuCamera = Kit.Camera("Menu Camera", 512, false);
+		menuCamera.transform.position = new Vector3(HudX, 0, -100);
+		menuCamera.depth = 2;
+		menuCamera.cullingMask = 1 << MenuLayer;
 		MusicManager();
 
 		FishingScene scene = new GameObject("FishingScene").AddComponent<FishingScene>();
@@ -26,7 +32,7 @@ public static partial class Scenes
 		// the HUD's scripts start before the game's, which shows the daily catch at its start
 		GameObject hudRoot = Kit.Obj("HUD", null, HudX, 0);
 		hudRoot.layer = HudLayer;
-		GameObject gameObject = Kit.Obj("Game", scene.transform, 0, -60);
+		GameObject gameObject = Kit.Obj("Game", scene.transform, 0, -20);
 		GameScript game = gameObject.AddComponent<GameScript>();
 		game.gameCamera = gameCamera;
 		game.m_HUDCamera = hudCamera;
@@ -71,8 +77,8 @@ public static partial class Scenes
 		game.m_LobsterPots = new LobsterPot[8];
 		for (int col = 0; col < 8; col++)
 		{
-			LobsterPot pot = Kit.Sprite("Pot" + col, scene.transform, 0, 300, "pot").gameObject.AddComponent<LobsterPot>();
-			pot.gameObject.AddComponent<BoxCollider>().size = new Vector3(80, 80, 10);
+			LobsterPot pot = Kit.Sprite("Pot" + col, scene.transform, 0, 290, "pot").gameObject.AddComponent<LobsterPot>();
+			pot.gameObject.AddComponent<BoxCollider>().size = new Vector3(70, 60, 10);
 			pot.gameObject.AddComponent<Animation>().clip = new AnimationClip("pot_bob", 2, true);
 			game.m_LobsterPots[col] = pot;
 		}
@@ -86,7 +92,7 @@ public static partial class Scenes
 		game.Trawler = Trawler(scene.transform, game);
 
 		game.scoringScript = hudRoot.AddComponent<GameScoringScript>();
-		game.hudScript = Hud(hudRoot, hudCamera, game, ocean);
+		game.hudScript = Hud(hudRoot, hudCamera, menuCamera, game, ocean);
 		game.scoringScript.scoreText = game.hudScript.m_ScoreText;
 		game.itemPalette = game.hudScript.m_ItemPalette;
 		game.itemPalette.slots = game.m_LobsterPots;
@@ -161,7 +167,7 @@ public static partial class Scenes
 	static CellScript Cell()
 	{
 		GameObject go = Prefab("Cell");
-		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 10);
+		go.AddComponent<BoxCollider>().size = new Vector3(70, 70, 10);
 		CellScript cell = go.AddComponent<CellScript>();
 		cell.bubblesEffect = Kit.Obj("Bubbles", go.transform, 0, 0).AddComponent<ParticleEmitter>();
 		cell.explodeEffect = Kit.Obj("Splash", go.transform, 0, 0).AddComponent<ParticleEmitter>();

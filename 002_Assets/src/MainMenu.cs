@@ -5,6 +5,15 @@ public class MainMenu : MonoBehaviour {
     public GameObject m_LanguageButtons;
     public GameObject m_FacebookButton;
 
+    private void Start()
+    {
+        // Back from a day to the map, when the front end was left from the map
+        if (Settings.FrontEndEntryPoint == Settings.FrontEndScreens.MapMenu)
+        {
+            GetComponent<FrontEndPanel>().panelManager.gotoPanel("MapMenu");
+        }
+    }
+
     private void OnEnterPanel()
     {
         ShowTrophies();

@@ -48,6 +48,19 @@ namespace UnityEngine
 			int mark = Suspend();
 			try { build(); }
 			finally { Resume(mark); }
+			FlushDestroyed();
+		}
+
+		// The end of a frame: what was destroyed by now goes
+		static void FlushDestroyed()
+		{
+			foreach (KeyValuePair<Object, float> d in s_DestroyQueue.ToArray())
+				if (d.Value <= Time.time)
+				{
+					s_DestroyQueue.Remove(d);
+					DestroyNow(d.Key);
+				}
+			Compact();
 		}
 
 		public static void Step() { Step(FixedStep); }
@@ -80,13 +93,7 @@ namespace UnityEngine
 				if (((Camera)c).enabled) Deliver(c.gameObject, "OnPreRender", null);
 			RunCoroutines(true);
 
-			foreach (KeyValuePair<Object, float> d in s_DestroyQueue.ToArray())
-				if (d.Value <= Time.time)
-				{
-					s_DestroyQueue.Remove(d);
-					DestroyNow(d.Key);
-				}
-			Compact();
+			FlushDestroyed();
 
 			if (s_PendingScene != null)
 			{

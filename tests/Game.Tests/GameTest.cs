@@ -19,6 +19,11 @@ public abstract class GameTest : IDisposable
 		Engine.SetPlayerPrefsFile(m_PrefsFile);
 		Engine.OnLog = Log.Add;
 		Engine.SeedRandom(1);
+		Settings.FrontEndEntryPoint = Settings.FrontEndScreens.MainMenu;
+		Settings.Location = Settings.Locations.MiamiKeys;
+		Settings.Level = 0;
+		Globals.GamePaused = false;
+		GemScript.use3DGems = false;
 		Settings.bInitialised = false;
 		Settings.initialise();
 	}

@@ -3,11 +3,11 @@ using UnityEngine;
 using Xunit;
 
 // "Fishing Scene" as the Player builds it, with a seeded Random, played with the Player's commands.
-public class FishingTests : GameTest
+public abstract class DayTest : GameTest
 {
 	protected GameScript Game;
 
-	public FishingTests()
+	protected DayTest()
 	{
 		Scenes.Register();
 		Engine.RegisterScene("Boss Scene", delegate { new GameObject("Boss"); });
@@ -94,6 +94,10 @@ public class FishingTests : GameTest
 			if (af.Quantity > 0) af.Quantity = 1;
 	}
 
+}
+
+public class FishingTests : DayTest
+{
 	[Fact]
 	public void DayStartsWithTheDailyCatchAndATap()
 	{

@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		Engine.SetPlayerPrefsFile(m_PrefsFile);
 		Engine.OnLog = Log.Add;
+		Engine.OnSound = null;
 		Engine.SeedRandom(1);
 		Settings.FrontEndEntryPoint = Settings.FrontEndScreens.MainMenu;
 		Settings.Location = Settings.Locations.MiamiKeys;

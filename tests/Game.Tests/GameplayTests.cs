@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Gadgets, mines, recasts, rocks, trapped and frozen fish, tutorials and the licence gate,
+// in "Fishing Scene" as the Player builds it.
+public class GameplayTests : DayTest
+{
+	T Private<T>(string field)
+	{
+		return (T)typeof(GameScript).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+	}
+
+	int Count(GemType type)
+	{
+		int n = 0;
+		foreach (int t in Board()) if (t == (int)type) n++;
+		return n;
+	}
+
+	// A gadget charge the palette holds, dragged onto a column's pot
+	void DropGadget(int item, int column)
+	{
+		Vector3 from = Game.m_HUDCamera.WorldToScreenPoint(Game.itemPalette.items[item].transform.position);
+		Vector3 to = Camera.main.WorldToScreenPoint(Game.m_LobsterPots[column].transform.position);
+		Play("drag " + from.x + " " + from.y + " " + to.x + " " + to.y);
+	}
+
+	[Fact]
+	public void GadgetDroppedInAPotComesDownItsColumnAndClearsAroundItWhenTapped()
+	{
+		StartDay(Settings.Locations.MiamiKeys, 3);
+		DropGadget(0, 3);
+		Assert.True(Game.m_LobsterPots[3].isEmpty());
+
+		Game.itemPalette.addItem(GemType.Power, Vector3.zero);
+		Play("wait 0.1");
+		Assert.Contains(") 1\n", Look.Screen());
+		DropGadget(0, 3);
+		Assert.False(Game.m_LobsterPots[3].isEmpty());
+		Assert.Equal(0, Game.itemPalette.items[0].count);
+
+		Play("tap RecastButton", "wait 4");
+		int cell = System.Array.IndexOf(Board(), (int)GemType.Power);
+		Assert.Equal(3, cell % 8);
+		Vector3 at = Camera.main.WorldToScreenPoint(Cells[cell].transform.position);
+		List<string> sounds = new List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		Play("click " + at.x + " " + at.y, "wait 3");
+		Assert.Contains("PowerNetUsed", sounds);
+		Assert.True(Game.scoringScript.getTotalScore() > 0);
+		Assert.DoesNotContain((int)GemType.Power, Board());
+		Assert.DoesNotContain("PowerNet(Clone)", Look.Screen());
+	}
+
+	[Fact]
+	public void UnusedChargesPayTheirBonusAtTheEndOfAFullDay()
+	{
+		CatchEverything();
+		StartDay(Settings.Locations.MiamiKeys, 1);
+		Game.itemPalette.addItem(GemType.Lazer, Vector3.zero);
+		Game.itemPalette.addItem(GemType.Hyper, Vector3.zero);
+		while (Game.m_currentState == GameScript.InGame)
+		{
+			Swap(FindSwap(true));
+			Play("wait 2");
+		}
+		Play("wait 12");
+		int bonus = Game.scoringScript.GadgetBonus;
+		int expected = Game.itemPalette.items[0].count * Settings.gameLevelData.PowerNetBonus + Game.itemPalette.items[1].count * Settings.gameLevelData.AquaGrabBonus + Game.itemPalette.items[2].count * Settings.gameLevelData.ElectroZapBonus;
+		Assert.Equal(expected, bonus);
+		Assert.True(bonus >= Settings.gameLevelData.AquaGrabBonus + Settings.gameLevelData.ElectroZapBonus);
+	}
+
+	[Fact]
+	public void TwoMinesSideBySideExplodeAndSinkTheBoat()
+	{
+		StartDay(Settings.Locations.MiamiKeys, 3);
+		List<string> sounds = new List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		int mine = System.Array.IndexOf(Board(), (int)GemType.Bomb);
+		int beside = mine % 8 < 7 ? mine + 1 : mine - 1;
+		CellScript cell = Cells[beside];
+		cell.gem.makeDeactive();
+		MethodInfo addGem = typeof(GameScript).GetMethod("addGem", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(CellScript), typeof(GemScript) }, null);
+		((GemScript)addGem.Invoke(Game, new object[] { cell, Game.bombObject })).makeActive();
+		Play("wait 0.3");
+		Assert.Contains("mine_imminent", sounds);
+		Play("wait 6");
+		Assert.True(Game.Trawler.IsSinking());
+		Play("wait 10");
+		Assert.Same(GameScript.GameOverScores, Game.m_currentState);
+		Assert.Contains("Your boat was sunk!", Look.Screen());
+		Assert.Contains("Bomb", sounds);
+	}
+
+	[Fact]
+	public void RecastButtonShufflesTheBoardAndSpendsACharge()
+	{
+		StartDay(Settings.Locations.MiamiKeys, 3);
+		int[] before = Board();
+		int recasts = Game.GetNumRecastsAvailable();
+		Play("tap RecastButton", "wait 4");
+		Assert.Equal(recasts - 1, Game.GetNumRecastsAvailable());
+		Assert.NotEqual(before, Board());
+		Assert.Same(GameScript.InGame, Game.m_currentState);
+		Assert.Contains(") " + (recasts - 1) + "\n", Look.Screen());
+	}
+
+	[Fact]
+	public void RocksBlockTheirCellsAndTrappedFishWaitBesideThem()
+	{
+		StartDay(Settings.Locations.YellowSea, 0);
+		int[] board = Board();
+		Level level = Settings.CurrentLevel;
+		foreach (GridItem item in level.GridItems)
+		{
+			int cell = item.GridPosX + (7 - item.GridPosY) * 8;
+			Assert.Equal(item.Index, board[cell]);
+		}
+		int rock = System.Array.IndexOf(board, (int)GemType.Rock);
+		Assert.True(Cells[rock].isBlocked);
+		Assert.Equal(2, System.Array.FindAll(board, t => t == 11).Length);
+	}
+
+	[Fact]
+	public void FrozenFishSitsInItsIceAndAnotherEntersFromTheSideAfterItsStartTime()
+	{
+		StartDay(Settings.Locations.Antarctic, 0);
+		List<MovingPlatform> platforms = Private<List<MovingPlatform>>("m_Platforms");
+		Assert.Equal(2, platforms.Count);
+		Assert.True(platforms[0].IsActive);
+		Assert.True(platforms[1].StartsOffscreen);
+		FieldInfo delay = typeof(MovingPlatform).GetField("m_fStartDelay", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.InRange((float)delay.GetValue(platforms[1]), 0.0f, 10.0f);
+		Assert.Contains("FrozenFish14", Look.Screen());
+		Play("wait 11");
+		Assert.True((float)delay.GetValue(platforms[1]) < 0);
+	}
+
+	[Fact]
+	public void FirstDayTutorialWaitsForTapsAndIsNotShownAgain()
+	{
+		StartDay(Settings.Locations.MiamiKeys, 0, false);
+		Play("wait 4");
+		Assert.True(Game.hudScript.m_Tutorial.IsShowingTutorial());
+		Assert.Contains("Swap two fish next to each other", Look.Screen());
+		Assert.Contains("Penguin [piccolo]", Look.Screen());
+		Play("click 384 600", "wait 4", "click 384 600", "wait 2");
+		Assert.False(Game.hudScript.m_Tutorial.IsShowingTutorial());
+		Assert.True(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut00_StartOfFirstGame));
+
+		Restart();
+		Assert.True(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut00_StartOfFirstGame));
+	}
+
+	[Fact]
+	public void NextDayAfterALocationsLastDayMeetsTheLicenceGate()
+	{
+		CatchEverything();
+		StartDay(Settings.Locations.MiamiKeys, 3);
+		while (Game.m_currentState == GameScript.InGame)
+		{
+			Swap(FindSwap(true));
+			Play("wait 2");
+		}
+		Play("wait 12", "tap NextDay", "wait 1");
+		Assert.Same(GameScript.GameUnlicensed, Game.m_currentState);
+		Assert.False(Globals.m_bGameIsLicensed);
+		Assert.Contains("Buy the full game", Look.Screen());
+		Assert.Equal(Settings.Locations.MiamiKeys, Settings.Location);
+		Play("tap ReturnToMap", "wait 2");
+		Assert.Equal("Frontend Scene", Engine.LoadedScene);
+	}
+}

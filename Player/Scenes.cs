@@ -7,5 +7,10 @@ public static partial class Scenes
 	{
 		Engine.RegisterScene("Frontend Scene", Frontend);
 		Engine.RegisterScene("Fishing Scene", Fishing);
+		Engine.RegisterScene("Boss Scene", BossComic);
+		Engine.RegisterScene("Vanessa Scene", Vanessa);
+		Engine.RegisterScene("Clawd Scene", Clawd);
+		Engine.RegisterScene("Kilo Scene", Kilo);
+		Engine.RegisterScene("McTusk Scene", McTusk);
 	}
 }

@@ -31,7 +31,7 @@ public static partial class Scenes
 			TextPanel(root, "HelpScreen", "help", "help_text"),
 			TextPanel(root, "CreditsScreen", "credits", "credits_text"),
 			OptionsPanel(root),
-			TextPanel(root, "HiScores", "hiscores", null),
+			HiScoresPanel(root),
 			ProfileSelectPanel(root),
 			LoadingPanel(root),
 		};
@@ -111,6 +111,31 @@ public static partial class Scenes
 		Kit.Label("Title", panel.transform, 0, 400, titleKey, 24);
 		if (textKey != null) Kit.Label("Text", panel.transform, 0, 100, textKey, 14);
 		Kit.Button("Back", panel.transform, 0, -440, "back");
+		return panel;
+	}
+
+	static FrontEndPanel HiScoresPanel(Transform root)
+	{
+		FrontEndPanel panel = Kit.Panel("HiScores", root);
+		Transform t = panel.transform;
+		HiScoresScript hiScores = panel.gameObject.AddComponent<HiScoresScript>();
+		Kit.Label("Title", t, 0, 420, "hiscores", 24);
+		hiScores.m_TableTitle = Kit.Text("Table", t, 0, 360, "", 16);
+		hiScores.m_Ranks = new TextMesh[10];
+		hiScores.m_Names = new TextMesh[10];
+		hiScores.m_Scores = new TextMesh[10];
+		for (int row = 0; row < 10; row++)
+		{
+			hiScores.m_Ranks[row] = Kit.Text("Rank", t, -250, 280 - row * 60, "", 14);
+			hiScores.m_Names[row] = Kit.Text("Name", t, -50, 280 - row * 60, "", 14);
+			hiScores.m_Scores[row] = Kit.Text("Score", t, 220, 280 - row * 60, "", 14);
+		}
+		hiScores.m_PlayerRowMarker = Kit.Sprite("You", t, -330, 0, "you_marker").gameObject;
+		GameObject table = Kit.Obj("TableArea", t, 0, 10);
+		table.AddComponent<BoxCollider>().size = new Vector3(700, 600, 10);
+		table.AddComponent<HiScoreTableDragScript>();
+		Kit.Button("Todays", t, -200, -440, "todays");
+		Kit.Button("Back", t, 200, -440, "back");
 		return panel;
 	}
 

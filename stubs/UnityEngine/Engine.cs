@@ -402,7 +402,7 @@ namespace UnityEngine
 				if (co.m_Wait is WaitForEndOfFrame) ready = endOfFrame;
 				else if (endOfFrame || co.m_Frame >= Time.frameCount) ready = false;
 				else if (co.m_Wait is WaitForSeconds) ready = Time.time >= co.m_WaitUntil;
-				else if (co.m_Wait is WWW) ready = ((WWW)co.m_Wait).isDone;
+				else if (co.m_Wait is WWW) { ((WWW)co.m_Wait).Wait(); ready = true; }
 				else ready = true;
 				if (!ready) continue;
 				Advance(co);

@@ -238,7 +238,6 @@ namespace UnityEngine
 	// A real HTTP POST (HttpClient honours the http_proxy setting); a coroutine that yields it waits until it is done.
 	public sealed class WWW
 	{
-		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly System.Threading.Tasks.Task m_Task;
 		string m_Text = "", m_Error;
 
@@ -254,9 +253,12 @@ namespace UnityEngine
 		{
 			try
 			{
-				HttpResponseMessage reply = await s_Client.PostAsync(url, content).ConfigureAwait(false);
-				m_Text = await reply.Content.ReadAsStringAsync().ConfigureAwait(false);
-				if (!reply.IsSuccessStatusCode) m_Error = (int)reply.StatusCode + " " + reply.ReasonPhrase;
+				using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+				{
+					HttpResponseMessage reply = await client.PostAsync(url, content).ConfigureAwait(false);
+					m_Text = await reply.Content.ReadAsStringAsync().ConfigureAwait(false);
+					if (!reply.IsSuccessStatusCode) m_Error = (int)reply.StatusCode + " " + reply.ReasonPhrase;
+				}
 			}
 			catch (Exception e)
 			{
@@ -265,9 +267,10 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return m_Task.IsCompleted; } }
+		// The frame that waits on a download holds until it is done (or times out), so that game time does not run ahead of it
+		internal void Wait() { try { m_Task.Wait(); } catch (AggregateException) { } }
 		public string error { get { return isDone ? m_Error : null; } }
 		public string text { get { return isDone ? m_Text : ""; } }
-		internal void Wait(int ms) { m_Task.Wait(ms); }
 	}
 
 	public sealed class iPhoneKeyboard

@@ -3888,6 +3888,12 @@ public class GameScript : StateMachine<GameScript>
 			
 			nScore += timeBonus + gadgetBonus;
 			
+			// Post the day's score to the online table under the player's profile
+			if ( ( nScore > 0 ) && ( UserProfile.current != null ) )
+			{
+				new HiScoreData( UserProfile.current.name, nScore ).postScore( Globals.GameName, Settings.GameMode.ToString() );
+			}
+			
 			stars = scoringScript.GetNumStars( true );
 			
 			Progression.LevelProgress levelData = Settings.progressionData.getLevelProgress( Settings.CurrentLevel );

@@ -19,7 +19,7 @@ public static class Look
 				Vector3 at;
 				if (r == null || !r.enabled || !Sees(cam, go, out at)) continue;
 				TextMesh text = go.GetComponent<TextMesh>();
-				string shown = text != null ? text.text.Replace("\n", " / ") : go.name + Describe(r.sharedMaterial, go.name);
+				string shown = text != null ? text.text.Replace("\n", " / ") : go.name + Describe(r.sharedMaterial, go.name) + Frame(go);
 				if (shown.Length > 0) items.Add(new KeyValuePair<Vector3, string>(at, shown));
 			}
 			items.Sort((a, b) => a.Key.y != b.Key.y ? b.Key.y.CompareTo(a.Key.y) : a.Key.x.CompareTo(b.Key.x));
@@ -59,6 +59,22 @@ public static class Look
 		at = cam.WorldToScreenPoint(go.transform.position);
 		return go.active && (cam.cullingMask & (1 << go.layer)) != 0 && (cam.orthographic || at.z > 0)
 			&& at.x >= 0 && at.x <= UnityEngine.Screen.width && at.y >= 0 && at.y <= UnityEngine.Screen.height;
+	}
+
+	// What a still picture would show of motion: a turned object, a faded one, the frame of a sprite sheet
+	static string Frame(GameObject go)
+	{
+		string shown = "";
+		Vector3 angles = go.transform.rotation.eulerAngles;
+		if (Math.Abs(Math.IEEERemainder(angles.x, 360)) + Math.Abs(Math.IEEERemainder(angles.y, 360)) + Math.Abs(Math.IEEERemainder(angles.z, 360)) > 0.5)
+			shown += " turned (" + Math.Round(angles.x) + ", " + Math.Round(angles.y) + ", " + Math.Round(angles.z) + ")";
+		Material m = go.renderer.sharedMaterial;
+		if (m != null && m.color.a < 0.99f) shown += " alpha " + m.color.a.ToString("0.00");
+		Vector2 uv = m != null ? m.mainTextureOffset : Vector2.zero;
+		MeshFilter filter = go.GetComponent<MeshFilter>();
+		if (uv.x == 0 && uv.y == 0 && filter != null && filter.mesh != null && filter.mesh.uv.Length > 1) uv = filter.mesh.uv[1];
+		if (uv.x != 0 || uv.y != 0) shown += " uv (" + uv.x.ToString("0.00") + ", " + uv.y.ToString("0.00") + ")";
+		return shown;
 	}
 
 	static string Describe(Material m, string objectName)

@@ -12,5 +12,6 @@ public static partial class Scenes
 		Engine.RegisterScene("Clawd Scene", Clawd);
 		Engine.RegisterScene("Kilo Scene", Kilo);
 		Engine.RegisterScene("McTusk Scene", McTusk);
+		Engine.RegisterScene("Components", Components);
 	}
 }

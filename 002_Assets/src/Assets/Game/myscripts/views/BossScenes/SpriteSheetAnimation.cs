@@ -39,6 +39,10 @@ public class SpriteSheetAnimation : MonoBehaviour
 	        mat.SetTextureOffset("_MainTex", uvOffset);
 	        mat.SetTextureScale("_MainTex", uvScale);
 		}
+		else
+		{
+			m_PlaneMeshToSetUVs.SetUVs(uvOffset, uvScale);
+		}
 
 	}
 }

@@ -1,0 +1,142 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The components for scene authors, as the Player's "Components" scene puts them.
+public class ComponentTests : GameTest
+{
+	public ComponentTests()
+	{
+		Scenes.Register();
+		Engine.LoadScene("Components");
+		Engine.RunFor(0.2f);
+	}
+
+	static GameObject Find(string name)
+	{
+		foreach (GameObject go in Engine.Objects()) if (go.name == name) return go;
+		return null;
+	}
+
+	static T Find<T>() where T : Component { return (T)Object.FindObjectOfType(typeof(T)); }
+
+	static Vector3 Screen(string name) { return Camera.main.WorldToScreenPoint(Find(name).transform.position); }
+
+	[Fact]
+	public void CamerasKeepTheAspectOrbitPanAndZoomAndThingsFaceThem()
+	{
+		Engine.SetScreen(600, 1024);
+		Engine.Step();
+		Assert.Equal(512 * 0.75f / (600 / 1024.0f), Camera.main.orthographicSize, 1);
+		Engine.SetScreen(768, 1024);
+
+		Transform orbit = Find("Orbit Camera").transform, target = Find("Target").transform;
+		Vector3 before = orbit.position;
+		Program.Run("drag 300 500 500 500");
+		Assert.NotEqual(before.x, orbit.position.x, 1);
+		Assert.Equal(300, (orbit.position - target.position).magnitude, 0);
+		Vector3 toTarget = (target.position - orbit.position).normalized;
+		Assert.Equal(1, Vector3.Dot(orbit.forward, toTarget), 3);
+		Assert.Equal(orbit.position.x, Find("Light").transform.position.x, 2);
+		Vector3 signFacing = Find("Sign").transform.forward;
+		Assert.Equal(1, Vector3.Dot(signFacing, orbit.forward), 3);
+
+		Engine.SetAxis("Mouse ScrollWheel", 50);
+		Engine.Step();
+		Assert.Equal(200, (orbit.position - target.position).magnitude, 0);
+
+		Transform strip = Find("Strip").transform;
+		Vector3 toCamera = (Camera.main.transform.position - strip.position).normalized;
+		Utils.FaceCamera(strip.gameObject, Camera.main);
+		Assert.Equal(1, Vector3.Dot(strip.forward, toCamera), 3);
+		Utils.FaceAwayFromCamera(strip.gameObject, Camera.main);
+		Assert.Equal(-1, Vector3.Dot(strip.forward, toCamera), 3);
+
+		GUIPosScript gui = Find<GUIPosScript>();
+		gui.setViewPortPosition(new Vector3(0.5f, 0.5f, 0));
+		Assert.Equal(new Vector3(240, 400, 0).ToString(), gui.screenPosition.ToString());
+		Assert.Contains("[GUI Camera]", Look.Screen());
+	}
+
+	[Fact]
+	public void DraggedStripFollowsThePointerThenGlidesAndSnapsWithinItsLimits()
+	{
+		Transform strip = Find("Strip").transform;
+		Engine.SetMousePosition(384, 812);
+		Engine.SetMouseButton(0, true);
+		Engine.Step();
+		Engine.SetMousePosition(444, 812);
+		Engine.Step();
+		Assert.Equal(60, strip.position.x, 0);
+		Engine.SetMousePosition(474, 812);
+		Engine.Step();
+		Engine.SetMouseButton(0, false);
+		Engine.RunFor(3);
+		Assert.True(strip.position.x > 90);
+		Assert.Equal(0, strip.position.x % 50, 1);
+
+		Program.Run("drag 384 812 984 812");
+		Assert.Equal(200, strip.position.x, 1);
+	}
+
+	[Fact]
+	public void TextsLayOutFollowAndFade()
+	{
+		Transform letters = Find("Letters").transform;
+		Assert.Equal(4, letters.childCount);
+		foreach (TextMesh glyph in letters.gameObject.GetComponentsInChildren<TextMesh>())
+			Assert.Equal(80, (glyph.transform.position - letters.position).magnitude, 1);
+		Assert.Contains(") P\n", Look.Screen());
+
+		Transform swing = Find("Swing").transform, text = Find("SwingText").transform;
+		Program.Run("wait 1");
+		Assert.Equal(100, (text.position - swing.position).magnitude, 1);
+		Assert.Equal(swing.rotation.eulerAngles.z, text.rotation.eulerAngles.z, 1);
+
+		string screen = Look.Screen();
+		Assert.Contains(") Info box text\n", screen);
+		Assert.Contains(") 768 x 1024 x 0.75  768 x 1024  fps: ", screen);
+		Assert.Contains(") English\n", screen);
+
+		Transform floating = Find("FloatingInfo").transform;
+		Assert.Equal(1, Find("FloatingInfo").renderer.material.color.a, 2);
+		Program.Run("wait 1.5");
+		Assert.True(floating.position.y > -50 && floating.position.y < 50);
+		Assert.True(Find("FloatingInfo").renderer.material.color.a < 1);
+		Program.Run("wait 1");
+		Assert.DoesNotContain("Floating info", Look.Screen());
+	}
+
+	[Fact]
+	public void AnimationHelpersRandomiseRepeatBiasFadeAndStepThroughFrames()
+	{
+		AnimationState bob = Find("Bobbing").animation["bob"];
+		Assert.InRange(bob.speed, 0.8f, 1.2f);
+		Assert.Equal(3, System.Array.FindAll(Engine.Objects(), go => go.name == "Post(Clone)").Length);
+		Assert.Equal(-0.5f, Find<MipMapBiasScript>().m_MipMapBiasEntries[0].m_Texture.mipMapBias);
+		Assert.Equal(0.5f, Find("Fading").renderer.material.color.a, 3);
+
+		Material flipbook = Find("Flipbook").renderer.material;
+		Mesh sheet = Find("SpriteSheet").GetComponent<MeshFilter>().mesh;
+		Vector2 sheetFrame = sheet.uv[1];
+		Program.Run("wait 0.5");
+		Assert.Contains("Flipbook uv (0.25, 0.00)", Look.Screen());
+		Assert.NotEqual(sheetFrame.x, sheet.uv[1].x);
+		Assert.Equal(0.5f, sheet.uv[2].x - sheet.uv[1].x, 3);
+	}
+
+	[Fact]
+	public void SplineRunsThroughTheScenesPointsSmoothly()
+	{
+		Spline spline = new Spline();
+		spline.transforms = new Transform[4];
+		for (int i = 0; i < 4; i++) spline.transforms[i] = Find("SplinePoint" + i).transform;
+		spline.initialiseSpline();
+		Vector3 start = spline.getPosition(0), end = spline.getPosition(1);
+		Assert.Equal(-300, start.x, 1);
+		Assert.Equal(300, end.x, 1);
+		Assert.True(spline.Length > (end - start).magnitude);
+		Vector3 middle = spline.getPosition(0.5f);
+		Assert.InRange(middle.y, -400, -340);
+	}
+}

@@ -127,6 +127,8 @@ public class FishingTests : DayTest
 	public void MatchingSwapCatchesScoresAndRefillsTheBoard()
 	{
 		StartDay(Settings.Locations.MiamiKeys, 3);
+		Play("wait 5");
+		Assert.Contains(") Hint\n", Look.Screen());
 		int[] move = FindSwap(true);
 		Swap(move);
 		Play("wait 0.3");

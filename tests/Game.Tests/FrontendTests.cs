@@ -99,13 +99,20 @@ public class FrontendTests : GameTest
 		Assert.Contains("Volume [volume_off]", Look.Screen());
 		Assert.DoesNotContain("MusicNote(Clone)", Look.Screen());
 		Assert.Equal(0.0f, MusicMgr.getSingleton.GetComponent<AudioSource>().volume);
+		System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		Play("tap Back");
+		Assert.Empty(sounds);
 
 		Reload();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
 		Assert.Equal(GlobalSettings.VolumeSetting.Off, GlobalSettings.Volume);
 		Play("tap Options", "tap Volume", "wait 1");
 		Assert.Contains("Volume [volume_on]", Look.Screen());
 		Assert.Contains("MusicNote(Clone)", Look.Screen());
 		Assert.True(MusicMgr.getSingleton.GetComponent<AudioSource>().isPlaying);
+		Play("tap Back");
+		Assert.Contains("panel_change", sounds);
 	}
 
 	[Fact]

@@ -109,6 +109,46 @@ public class GameplayTests : DayTest
 	}
 
 	[Fact]
+	public void RecastsAreAwardedOverTimeWithTheButtonFilling()
+	{
+		Level level = Settings.getLevel(0, 3);
+		level.AwardRecastTime1 = 4;
+		level.AwardRecastTime2 = 8;
+		StartDay(Settings.Locations.MiamiKeys, 3);
+		int recasts = Game.GetNumRecastsAvailable();
+		float fill = Game.hudScript.m_RecastButtonMesh.AmountFull;
+		Assert.InRange(fill, 0.0f, 0.99f);
+		Play("wait 1");
+		Assert.True(Game.hudScript.m_RecastButtonMesh.AmountFull > fill);
+		Play("wait 3");
+		Assert.Equal(recasts + 1, Game.GetNumRecastsAvailable());
+		Play("wait 4");
+		Assert.Equal(recasts + 2, Game.GetNumRecastsAvailable());
+		Assert.Equal(1.0f, Game.hudScript.m_RecastButtonMesh.AmountFull);
+	}
+
+	[Fact]
+	public void MinePairExplodesOnlyAfterItsDelayWhileBothStayStill()
+	{
+		StartDay(Settings.Locations.MiamiKeys, 3);
+		int first = System.Array.IndexOf(Board(), (int)GemType.Bomb);
+		int second = System.Array.LastIndexOf(Board(), (int)GemType.Bomb);
+		BombPair pair = new BombPair();
+		pair.Init(Cells[first], Cells[second], 0.5f);
+		Assert.True(pair.IsInUse());
+		int frames = 0;
+		while (!pair.IsTimeToExplode() && frames < 100)
+		{
+			Engine.Step();
+			frames++;
+		}
+		Assert.Equal(30, frames, 1.0);
+		pair.Init(Cells[first], Cells[(first + 1) % 64 == second ? (first + 2) % 64 : (first + 1) % 64], 0.5f);
+		Assert.False(pair.IsTimeToExplode());
+		Assert.False(pair.IsInUse());
+	}
+
+	[Fact]
 	public void RocksBlockTheirCellsAndTrappedFishWaitBesideThem()
 	{
 		StartDay(Settings.Locations.YellowSea, 0);

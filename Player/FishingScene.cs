@@ -54,7 +54,8 @@ public static partial class Scenes
 		Gem("ElectroZapper", game.items.transform, GemType.Hyper, game.sfxScript);
 		GameObject frozen = Prefab("FrozenFish");
 		game.frozenFish = new GemScript[15];
-		for (int i = 0; i < 15; i++) game.frozenFish[i] = Gem("FrozenFish" + i, frozen.transform, (GemType)i, game.sfxScript);
+		// a fish frozen in an ice block is a rock to the board until the ice breaks
+		for (int i = 0; i < 15; i++) game.frozenFish[i] = Gem("FrozenFish" + i, frozen.transform, GemType.Rock, game.sfxScript);
 		game.bombObject = Bomb(game.items.transform, game.sfxScript);
 		game.m_LevelItems = new LevelItems[4];
 		for (int location = 0; location < 4; location++)

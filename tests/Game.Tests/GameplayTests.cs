@@ -149,23 +149,34 @@ public class GameplayTests : DayTest
 	}
 
 	[Fact]
-	public void RocksBlockTheirCellsAndTrappedFishWaitBesideThem()
+	public void GadgetBreakingARockFreesTheTrappedFishBesideIt()
 	{
 		StartDay(Settings.Locations.YellowSea, 0);
 		int[] board = Board();
-		Level level = Settings.CurrentLevel;
-		foreach (GridItem item in level.GridItems)
-		{
-			int cell = item.GridPosX + (7 - item.GridPosY) * 8;
-			Assert.Equal(item.Index, board[cell]);
-		}
+		foreach (GridItem item in Settings.CurrentLevel.GridItems)
+			Assert.Equal(item.Index, board[item.GridPosX + (7 - item.GridPosY) * 8]);
 		int rock = System.Array.IndexOf(board, (int)GemType.Rock);
 		Assert.True(Cells[rock].isBlocked);
-		Assert.Equal(2, System.Array.FindAll(board, t => t == 11).Length);
+		int palette = Private<int>("gemPaletteNumActive");
+
+		Game.itemPalette.addItem(GemType.Power, Vector3.zero);
+		DropGadget(0, rock % 8);
+		Play("tap RecastButton", "wait 4");
+		int gadget = System.Array.IndexOf(Board(), (int)GemType.Power);
+		Assert.Equal(rock + 8, gadget);
+		List<string> sounds = new List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		Vector3 at = Camera.main.WorldToScreenPoint(Cells[gadget].transform.position);
+		Play("click " + at.x + " " + at.y, "wait 3");
+		Assert.Contains("PowerRemovesDebris", sounds);
+		Assert.Contains("TrappedFishReleased", sounds);
+		Assert.DoesNotContain((int)GemType.Rock, Board());
+		Assert.False(Cells[rock].isBlocked);
+		Assert.Equal(palette + 1, Private<int>("gemPaletteNumActive"));
 	}
 
 	[Fact]
-	public void FrozenFishSitsInItsIceAndAnotherEntersFromTheSideAfterItsStartTime()
+	public void FrozenFishWaitsToEnterAfterItsStartTimeAndThawsWhenItsIceBreaks()
 	{
 		StartDay(Settings.Locations.Antarctic, 0);
 		List<MovingPlatform> platforms = Private<List<MovingPlatform>>("m_Platforms");
@@ -177,6 +188,19 @@ public class GameplayTests : DayTest
 		Assert.Contains("FrozenFish14", Look.Screen());
 		Play("wait 11");
 		Assert.True((float)delay.GetValue(platforms[1]) < 0);
+
+		int ice = System.Array.FindIndex(Cells, c => c.Platform == platforms[0]);
+		Assert.True(Cells[ice].isBlocked);
+		Game.itemPalette.addItem(GemType.Power, Vector3.zero);
+		DropGadget(0, ice % 8);
+		Play("tap RecastButton", "wait 4");
+		int gadget = System.Array.IndexOf(Board(), (int)GemType.Power);
+		List<string> sounds = new List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		Vector3 at = Camera.main.WorldToScreenPoint(Cells[gadget].transform.position);
+		Play("click " + at.x + " " + at.y, "wait 3");
+		Assert.Contains("IceCubeBroken", sounds);
+		Assert.False(platforms[0].IsActive);
 	}
 
 	[Fact]

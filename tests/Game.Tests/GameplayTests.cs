@@ -55,6 +55,36 @@ public class GameplayTests : DayTest
 	}
 
 	[Fact]
+	public void AquaGrabAndElectroZapperFireFromTheBoard()
+	{
+		StartDay(Settings.Locations.MiamiKeys, 3);
+		Game.itemPalette.addItem(GemType.Lazer, Vector3.zero);
+		Game.itemPalette.addItem(GemType.Hyper, Vector3.zero);
+		DropGadget(1, 2);
+		DropGadget(2, 5);
+		Play("tap RecastButton", "wait 4");
+		List<string> sounds = new List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+
+		int zapper = System.Array.IndexOf(Board(), (int)GemType.Hyper);
+		int neighbour = zapper % 8 < 7 ? zapper + 1 : zapper - 1;
+		int kind = Board()[neighbour];
+		Assert.InRange(kind, 0, (int)GemType.LastNormalGem);
+		Swap(new[] { zapper, neighbour });
+		Assert.Contains("PowerZapperUsed", sounds);
+		Play("wait 4");
+		int grab = System.Array.IndexOf(Board(), (int)GemType.Lazer);
+		Vector3 at = Camera.main.WorldToScreenPoint(Cells[grab].transform.position);
+		Play("click " + at.x + " " + at.y, "wait 0.2");
+		Assert.Contains("PowerAquaGrapUsed", sounds);
+		Play("wait 4");
+
+		Assert.True(Game.scoringScript.getTotalScore() > 0);
+		Assert.DoesNotContain((int)GemType.Hyper, Board());
+		Assert.DoesNotContain((int)GemType.Lazer, Board());
+	}
+
+	[Fact]
 	public void UnusedChargesPayTheirBonusAtTheEndOfAFullDay()
 	{
 		CatchEverything();

@@ -88,6 +88,16 @@ public abstract class DayTest : GameTest
 		}
 	}
 
+	// Matching swaps until the day ends
+	protected void PlayOutTheDay()
+	{
+		while (Game.m_currentState == GameScript.InGame)
+		{
+			Swap(FindSwap(true));
+			Play("wait 2");
+		}
+	}
+
 	protected void CatchEverything()
 	{
 		foreach (ActiveFish af in Settings.getLevel((int)Settings.Location, Settings.Level).ActiveFish)
@@ -193,11 +203,7 @@ public class FishingTests : DayTest
 	{
 		CatchEverything();
 		StartDay(Settings.Locations.MiamiKeys, 1);
-		for (int n = 0; n < 5 && Game.m_currentState == GameScript.InGame; n++)
-		{
-			Swap(FindSwap(true));
-			Play("wait 2");
-		}
+		PlayOutTheDay();
 		Play("wait 12");
 		Assert.Same(GameScript.GameOverScores, Game.m_currentState);
 		string summary = Look.Screen();
@@ -218,21 +224,13 @@ public class FishingTests : DayTest
 		CatchEverything();
 		Settings.SetLocationAndReturnMapScreen(Settings.Locations.MiamiKeys);
 		StartDay(Settings.Locations.MiamiKeys, 0);
-		while (Game.m_currentState == GameScript.InGame)
-		{
-			Swap(FindSwap(true));
-			Play("wait 2");
-		}
+		PlayOutTheDay();
 		Play("wait 12", "tap Retry", "wait 1");
 		Assert.Same(GameScript.DailyCatch, Game.m_currentState);
 		Assert.Equal(0, Settings.Level);
 
 		Play("click 384 300", "wait 6");
-		while (Game.m_currentState == GameScript.InGame)
-		{
-			Swap(FindSwap(true));
-			Play("wait 2");
-		}
+		PlayOutTheDay();
 		Play("wait 12", "tap NextDay", "wait 1");
 		Assert.Equal(1, Settings.Level);
 		Assert.Same(GameScript.DailyCatch, Game.m_currentState);

@@ -91,11 +91,7 @@ public class GameplayTests : DayTest
 		StartDay(Settings.Locations.MiamiKeys, 1);
 		Game.itemPalette.addItem(GemType.Lazer, Vector3.zero);
 		Game.itemPalette.addItem(GemType.Hyper, Vector3.zero);
-		while (Game.m_currentState == GameScript.InGame)
-		{
-			Swap(FindSwap(true));
-			Play("wait 2");
-		}
+		PlayOutTheDay();
 		Play("wait 12");
 		int bonus = Game.scoringScript.GadgetBonus;
 		int expected = Game.itemPalette.items[0].count * Settings.gameLevelData.PowerNetBonus + Game.itemPalette.items[1].count * Settings.gameLevelData.AquaGrabBonus + Game.itemPalette.items[2].count * Settings.gameLevelData.ElectroZapBonus;
@@ -254,11 +250,7 @@ public class GameplayTests : DayTest
 	{
 		CatchEverything();
 		StartDay(Settings.Locations.MiamiKeys, 3);
-		while (Game.m_currentState == GameScript.InGame)
-		{
-			Swap(FindSwap(true));
-			Play("wait 2");
-		}
+		PlayOutTheDay();
 		Play("wait 12", "tap NextDay", "wait 1");
 		Assert.Same(GameScript.GameUnlicensed, Game.m_currentState);
 		Assert.False(Globals.m_bGameIsLicensed);

@@ -97,11 +97,7 @@ public class HiScoreTests : DayTest, IDisposable
 		Settings.GameMode = Settings.GameModes.StoryMode;
 		CatchEverything();
 		StartDay(Settings.Locations.MiamiKeys, 1);
-		while (Game.m_currentState == GameScript.InGame)
-		{
-			Swap(FindSwap(true));
-			Play("wait 2");
-		}
+		PlayOutTheDay();
 		Play("wait 3");
 		int score = Settings.progressionData.getLevelProgress(0, 1).score;
 		Assert.True(score > 0);

@@ -132,6 +132,13 @@ public class GameplayTests : DayTest
 		Assert.NotEqual(before, Board());
 		Assert.Same(GameScript.InGame, Game.m_currentState);
 		Assert.Contains(") " + (recasts - 1) + "\n", Look.Screen());
+
+		typeof(GameScript).GetField("m_bNoMovesLeft", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Game, true);
+		Play("wait 0.5");
+		Assert.Contains("No more moves! Recasting...", Look.Screen());
+		Play("wait 4");
+		Assert.Equal(recasts - 1, Game.GetNumRecastsAvailable());
+		Assert.False(Game.GetNoMovesLeft());
 	}
 
 	[Fact]
@@ -251,7 +258,13 @@ public class GameplayTests : DayTest
 		CatchEverything();
 		StartDay(Settings.Locations.MiamiKeys, 3);
 		PlayOutTheDay();
-		Play("wait 12", "tap NextDay", "wait 1");
+		Play("wait 8");
+		Assert.Contains("Great fishing!", Look.Screen());
+		Assert.Contains("Penguin [piccolo]", Look.Screen());
+		Play("wait 8");
+		Assert.Contains("New location unlocked!", Look.Screen());
+		Assert.Contains("Penguin [grumble]", Look.Screen());
+		Play("click 384 600", "wait 2", "tap NextDay", "wait 1");
 		Assert.Same(GameScript.GameUnlicensed, Game.m_currentState);
 		Assert.False(Globals.m_bGameIsLicensed);
 		Assert.Contains("Buy the full game", Look.Screen());

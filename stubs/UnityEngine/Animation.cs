@@ -28,7 +28,6 @@ namespace UnityEngine
 		public float time;
 		public float speed = 1;
 		public float length { get { return m_Clip.length; } }
-		public AnimationClip clip { get { return m_Clip; } }
 		public float normalizedTime
 		{
 			get { return length > 0 ? time / length : 0; }
@@ -67,8 +66,6 @@ namespace UnityEngine
 				return false;
 			}
 		}
-
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.m_Playing; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{

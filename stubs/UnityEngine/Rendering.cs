@@ -57,7 +57,6 @@ namespace UnityEngine
 		public void SetColor(string property, Color c) { m_Values[property] = c; }
 		public Color GetColor(string property) { return Get(property, Color.white); }
 		public void SetFloat(string property, float f) { m_Values[property] = f; }
-		public float GetFloat(string property) { return Get(property, 0f); }
 		public void SetTexture(string property, Texture t) { m_Values[property] = t; }
 		public Texture GetTexture(string property) { return Get<Texture>(property, null); }
 		public void SetTextureOffset(string property, Vector2 v) { m_Values[property + "_Offset"] = v; }

@@ -65,7 +65,6 @@ namespace UnityEngine
 		internal static System.Random s_Random = new System.Random();
 		public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
-		public static float value { get { return (float)s_Random.NextDouble(); } }
 	}
 
 	public static class Physics
@@ -162,7 +161,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
 		public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Values[key] = value; Save(); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
 		public static void Save()
 		{
@@ -214,7 +212,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Engine.Log("Warning: " + message); }
 		public static void LogError(object message) { Engine.Log("Error: " + message); }
 	}
 

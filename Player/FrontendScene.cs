@@ -15,9 +15,12 @@ public static partial class Scenes
 		camera.gameObject.AddComponent<CameraAspectScript>();
 
 		GameObject music = new GameObject("MusicMgr");
-		music.AddComponent<AudioSource>();
+		AudioSource musicSource = music.AddComponent<AudioSource>();
 		MusicMgr musicMgr = music.AddComponent<MusicMgr>();
 		musicMgr.m_listAudioClips = new[] { Kit.Sound("music_menu"), Kit.Sound("music_miamikeys"), Kit.Sound("music_ciscopier"), Kit.Sound("music_yellowsea"), Kit.Sound("music_antarctic") };
+		// The scene's music source holds the menu music and plays it on awake
+		musicSource.clip = musicMgr.m_listAudioClips[0];
+		musicSource.playOnAwake = true;
 
 		FrontEndPanelManager manager = new GameObject("FrontEnd").AddComponent<FrontEndPanelManager>();
 		manager.panelCameras = new[] { camera };
@@ -184,6 +187,7 @@ public static partial class Scenes
 		Transform t = panel.transform;
 		ProfileSelectScript profiles = panel.gameObject.AddComponent<ProfileSelectScript>();
 		Kit.Label("Title", t, 0, 400, "profiles", 24);
+		panel.defaultBack = "MainMenu";
 		profiles.profileNames = new TextMesh[5];
 		for (int i = 0; i < 5; i++)
 		{

@@ -85,6 +85,8 @@ public static class Program
 		Engine.SetMousePosition(x, y);
 		Engine.SetMouseButton(0, true);
 		Engine.Step();
+		// A person's tap holds the button for at least a frame
+		Engine.Step();
 		Engine.SetMouseButton(0, false);
 		Engine.Step();
 		Engine.RunFor(AfterInput);

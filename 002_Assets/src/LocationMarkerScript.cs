@@ -12,7 +12,8 @@ public class LocationMarkerScript : LevelSelectButton
 	public void initialise(Settings.Locations location, Progression.LevelProgress progress)
 	{
 		m_Location = location;
-		Locked = !progress.unlocked;
+		// Without a licence only the first location is played
+		Locked = !progress.unlocked || ( location != Settings.Locations.MiamiKeys && Globals.m_bGameIsLicensed == false );
 		Completed = progress.stars > 0;
 	}
 

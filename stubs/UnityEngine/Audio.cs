@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: audio sources that keep their play state; each sound started is told to the host (the speaker stand-in).
+// Stand-in for the Unity engine: audio sources that keep their play state; each sound is told to the host (the speaker stand-in) when it is first heard.
 using System;
 
 namespace UnityEngine
@@ -18,6 +18,7 @@ namespace UnityEngine
 		public bool playOnAwake;
 		internal bool m_Playing;
 		internal float m_Time;
+		internal bool m_Heard;
 
 		public bool isPlaying { get { return m_Playing; } }
 
@@ -26,7 +27,7 @@ namespace UnityEngine
 			if (clip == null) return;
 			m_Playing = true;
 			m_Time = 0;
-			Engine.Sound(clip, volume);
+			m_Heard = false;
 		}
 		public void Stop() { m_Playing = false; m_Time = 0; }
 		public void Pause() { m_Playing = false; }
@@ -40,6 +41,8 @@ namespace UnityEngine
 		internal void Advance(float dt)
 		{
 			if (!m_Playing) return;
+			// The mixer runs after the frame's scripts: a source is heard once its volume is above nothing
+			if (!m_Heard && volume > 0) { m_Heard = true; Engine.Sound(clip, volume); }
 			m_Time += dt;
 			if (!loop && m_Time >= clip.length) m_Playing = false;
 		}

@@ -217,7 +217,8 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get { return "device-" + Environment.MachineName.GetHashCode().ToString("x8"); } }
+		// The same on every run on one machine
+		public static string deviceUniqueIdentifier { get { return "device-" + Environment.MachineName; } }
 	}
 
 	public sealed class WWWForm

@@ -98,10 +98,16 @@ public abstract class DayTest : GameTest
 		}
 	}
 
+	// Every day's catch is one of each kind, with no mines to sink the boat
 	protected void CatchEverything()
 	{
-		foreach (ActiveFish af in Settings.getLevel((int)Settings.Location, Settings.Level).ActiveFish)
-			if (af.Quantity > 0) af.Quantity = 1;
+		foreach (LevelGroup group in Settings.gameLevelData.Groups)
+			foreach (Level level in group.Levels)
+			{
+				level.NumBombs = 0;
+				foreach (ActiveFish af in level.ActiveFish)
+					if (af.Quantity > 0) af.Quantity = 1;
+			}
 	}
 
 }
@@ -140,7 +146,11 @@ public class FishingTests : DayTest
 		Play("wait 5");
 		Assert.Contains(") Hint\n", Look.Screen());
 		int[] move = FindSwap(true);
+		System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
 		Swap(move);
+		Assert.Contains("SuccesfulSwap", sounds);
+		Assert.DoesNotContain("UnsuccesfulSwap", sounds);
 		Play("wait 0.3");
 		Assert.Contains(") $", Look.Screen().Replace(") $0", ""));
 		Play("wait 3");
@@ -157,7 +167,10 @@ public class FishingTests : DayTest
 	{
 		StartDay(Settings.Locations.MiamiKeys, 3);
 		int[] before = Board();
+		System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
 		Swap(FindSwap(false));
+		Assert.Contains("UnsuccesfulSwap", sounds);
 		Play("wait 2");
 		Assert.Equal(before, Board());
 		Assert.Equal(0, Game.scoringScript.getTotalScore());
@@ -231,11 +244,17 @@ public class FishingTests : DayTest
 
 		Play("click 384 300", "wait 6");
 		PlayOutTheDay();
+		Settings.getLevelData(0, 1).Time = 10;
 		Play("wait 12", "tap NextDay", "wait 1");
 		Assert.Equal(1, Settings.Level);
 		Assert.Same(GameScript.DailyCatch, Game.m_currentState);
 
-		Play("click 384 300", "wait 6", "tap PauseButton", "tap Quit", "wait 2");
+		Play("click 384 300", "wait 6");
+		Swap(FindSwap(true));
+		Play("wait 16");
+		Assert.Contains("Out of time!", Look.Screen());
+		Assert.Contains("HighStar0 [star_off]", Look.Screen());
+		Play("tap ReturnToMap", "wait 2");
 		Assert.Equal("Frontend Scene", Engine.LoadedScene);
 		Assert.Contains("Day1 [day_completed]", Look.Screen());
 	}

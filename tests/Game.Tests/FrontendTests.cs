@@ -35,6 +35,7 @@ public class FrontendTests : GameTest
 		Assert.Contains(") Play\n", screen);
 		Assert.Contains(") Options\n", screen);
 		Assert.DoesNotContain("Trophy", screen);
+		Assert.True(MusicMgr.getSingleton.GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]
@@ -105,7 +106,7 @@ public class FrontendTests : GameTest
 		Assert.Empty(sounds);
 
 		Reload();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		Assert.Empty(sounds);
 		Assert.Equal(GlobalSettings.VolumeSetting.Off, GlobalSettings.Volume);
 		Play("tap Options", "tap Volume", "wait 1");
 		Assert.Contains("Volume [volume_on]", Look.Screen());
@@ -121,6 +122,8 @@ public class FrontendTests : GameTest
 		Play("tap Options", "tap Profiles", "tap Profile2", "type Pingu");
 		Assert.Contains(") Pingu\n", Look.Screen());
 		Assert.Equal("ProfileSelect", Manager.ActivePanel.name);
+		Play("tap Back");
+		Assert.Equal("MainMenu", Manager.ActivePanel.name);
 
 		Reload();
 		Play("tap Options", "tap Profiles");

@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
 		Engine.OnSound = null;
 		Engine.SeedRandom(1);
 		Settings.FrontEndEntryPoint = Settings.FrontEndScreens.MainMenu;
+		Settings.GameMode = Settings.GameModes.QuickPlay;
 		Settings.Location = Settings.Locations.MiamiKeys;
 		Settings.Level = 0;
 		Globals.GamePaused = false;

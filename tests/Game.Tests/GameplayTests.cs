@@ -271,5 +271,11 @@ public class GameplayTests : DayTest
 		Assert.Equal(Settings.Locations.MiamiKeys, Settings.Location);
 		Play("tap ReturnToMap", "wait 2");
 		Assert.Equal("Frontend Scene", Engine.LoadedScene);
+
+		Play("tap Play", "tap ArrowForward", "wait 1");
+		Assert.Contains("Cisco Pier", Look.Screen());
+		Assert.Contains("Day1 [day_locked]", Look.Screen());
+		Play("tap Day1", "wait 2");
+		Assert.Equal("Frontend Scene", Engine.LoadedScene);
 	}
 }

@@ -35,6 +35,7 @@ public class HiScoreTests : DayTest, IDisposable
 	static void WaitForScores(string level, int count)
 	{
 		for (int i = 0; i < 500 && Get(level, 0, 100, false).Length < count; i++) System.Threading.Thread.Sleep(10);
+		Assert.True(Get(level, 0, 100, false).Length >= count);
 	}
 
 	static void Post(string name, int score, string level)
@@ -73,7 +74,6 @@ public class HiScoreTests : DayTest, IDisposable
 	[Fact]
 	public void TablePagesDownAndUpFromItsDragArea()
 	{
-		Settings.GameMode = Settings.GameModes.StoryMode;
 		for (int i = 1; i <= 15; i++) Post("Player" + i, i * 100, "StoryMode");
 		OpenHiScores();
 		string first = Look.Screen();
@@ -94,7 +94,6 @@ public class HiScoreTests : DayTest, IDisposable
 	{
 		UserProfile.current = UserProfile.profiles[0];
 		UserProfile.current.name = "Pingu";
-		Settings.GameMode = Settings.GameModes.StoryMode;
 		CatchEverything();
 		StartDay(Settings.Locations.MiamiKeys, 1);
 		PlayOutTheDay();

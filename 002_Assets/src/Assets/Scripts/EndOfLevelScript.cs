@@ -626,6 +626,7 @@ public class EndOfLevelScript : StateMachine<EndOfLevelScript>
 
         m_HighscoreScore = m_GameScript.GetHighscoreBeforeGame();
         m_HighscoreNumStars = m_GameScript.GetStarsBeforeGame();
+        ShowStars(m_HighScoreStars, m_HighscoreNumStars);
         m_fTimeSinceHighscoreUpdated = 0.0f;
 
         Color colDeactive = m_NoBonusColour;

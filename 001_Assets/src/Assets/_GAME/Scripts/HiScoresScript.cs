@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The HiScores panel: the online table of the current game mode, of all time or of today,
+/// The HiScores panel: the online table of story mode, where the days are posted, of all time or of today,
 /// fetched when the panel is entered. Ten rows of rank, name and score, the player's own row
 /// marked; its drag area pages the table up and down and scrolls it.
 /// </summary>
@@ -17,22 +17,25 @@ public class HiScoresScript : MonoBehaviour
 	private HiScoreTableData m_Table;
 	private bool m_bTodays = false;
 
+	// Every day is played in story mode and its score posted to that table
+	private const Settings.GameModes Mode = Settings.GameModes.StoryMode;
+
 	private void OnEnterPanel()
 	{
-		int mode = (int)Settings.GameMode;
+		int mode = (int)Mode;
 		if (Settings.hiScoreTables[mode] == null || Settings.hiScoreTables[mode].owner != this)
 		{
 			Settings.hiScoreTables[mode] = new HiScoreTableDataGlobal("hiscores_all", this);
-			Settings.hiScoreTables[mode].LevelName = Settings.GameMode.ToString();
+			Settings.hiScoreTables[mode].LevelName = Mode.ToString();
 			m_TodaysTable = new HiScoreTableDataTodays("hiscores_today", this);
-			m_TodaysTable.LevelName = Settings.GameMode.ToString();
+			m_TodaysTable.LevelName = Mode.ToString();
 		}
 		ShowTable();
 	}
 
 	private void ShowTable()
 	{
-		m_Table = m_bTodays ? m_TodaysTable : Settings.getScoreTable();
+		m_Table = m_bTodays ? m_TodaysTable : Settings.hiScoreTables[(int)Mode];
 		m_TableTitle.text = LocalizationSystem.getSingleton.getLocalizedString(m_Table.title);
 		m_Table.scores = null;
 		m_Table.updateScores(true);

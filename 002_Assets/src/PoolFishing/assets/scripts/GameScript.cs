@@ -1635,7 +1635,7 @@ public class GameScript : StateMachine<GameScript>
 	
 	void validSwap()
 	{
-		SoundUtil.PlaySFX( m_Sounds.m_UnsuccesfulSwap );
+		SoundUtil.PlaySFX( m_Sounds.m_SuccesfulSwap );
 		
 		numSuccesiveSwaps ++;
 		nextHelp = helpTime;
@@ -3891,7 +3891,7 @@ public class GameScript : StateMachine<GameScript>
 			// Post the day's score to the online table under the player's profile
 			if ( ( nScore > 0 ) && ( UserProfile.current != null ) )
 			{
-				new HiScoreData( UserProfile.current.name, nScore ).postScore( Globals.GameName, Settings.GameMode.ToString() );
+				new HiScoreData( UserProfile.current.name, nScore ).postScore( Globals.GameName, Settings.GameModes.StoryMode.ToString() );
 			}
 			
 			stars = scoringScript.GetNumStars( true );

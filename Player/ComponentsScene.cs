@@ -106,8 +106,16 @@ public static partial class Scenes
 		sheet.m_FramesPerSecond = 2;
 		sheet.m_PlaneMeshToSetUVs = sheetPlane;
 
-		// Spline: the points of a path through which Spline lays its smooth curve
-		for (int i = 0; i < 4; i++) Kit.Sprite("SplinePoint" + i, null, -300 + i * 200, -400 + (i % 2) * 60, "spline_point");
+		// Spline: the points of a path through which Spline lays its smooth curve, and markers along it
+		Spline spline = new Spline();
+		spline.transforms = new Transform[4];
+		for (int i = 0; i < 4; i++) spline.transforms[i] = Kit.Sprite("SplinePoint" + i, null, -300 + i * 200, -400 + (i % 2) * 60, "spline_point").transform;
+		spline.initialiseSpline();
+		for (int i = 0; i <= 8; i++)
+		{
+			Vector3 at = spline.getPosition(i / 8.0f);
+			Kit.Sprite("SplineMarker", null, at.x, at.y, "spline_marker");
+		}
 	}
 
 	// A [SerializeField] private field, as the editor's inspector sets it

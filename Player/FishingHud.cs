@@ -205,7 +205,7 @@ public static partial class Scenes
 			Info(TutorialHud.eTutorialID.Tut01_GadgetEarned, "tut01_1", TutorialHud.eActionToClose.GadgetPlacedInPot, null, tap, null, tap),
 			Info(TutorialHud.eTutorialID.Tut02_GadgetLaunched, "tut02_1", TutorialHud.eActionToClose.GadgetActivated, null, tap, null, tap),
 			Info(TutorialHud.eTutorialID.Tut03_MultipleMines, "tut03_1", tap, null, tap, null, tap),
-			Info(TutorialHud.eTutorialID.Tut04_RecastIntro, "tut04_1", TutorialHud.eActionToClose.RecastSelected, null, tap, null, tap),
+			Info(TutorialHud.eTutorialID.Tut04_RecastIntro, "tut04_1", tap, null, tap, null, tap),
 			Info(TutorialHud.eTutorialID.Tut03a_RecastEarned, "tut03a_1", tap, null, tap, null, tap),
 			Info(TutorialHud.eTutorialID.Tut05_TrappedFish, "tut05_1", tap, null, tap, null, tap),
 			Info(TutorialHud.eTutorialID.Tut06_FrozenFish, "tut06_1", tap, null, tap, null, tap),

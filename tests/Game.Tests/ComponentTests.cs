@@ -128,15 +128,18 @@ public class ComponentTests : GameTest
 	[Fact]
 	public void SplineRunsThroughTheScenesPointsSmoothly()
 	{
-		Spline spline = new Spline();
-		spline.transforms = new Transform[4];
-		for (int i = 0; i < 4; i++) spline.transforms[i] = Find("SplinePoint" + i).transform;
-		spline.initialiseSpline();
-		Vector3 start = spline.getPosition(0), end = spline.getPosition(1);
-		Assert.Equal(-300, start.x, 1);
-		Assert.Equal(300, end.x, 1);
-		Assert.True(spline.Length > (end - start).magnitude);
-		Vector3 middle = spline.getPosition(0.5f);
-		Assert.InRange(middle.y, -400, -340);
+		System.Collections.Generic.List<Vector3> markers = new System.Collections.Generic.List<Vector3>();
+		foreach (GameObject go in Engine.Objects()) if (go.name == "SplineMarker") markers.Add(go.transform.position);
+		Assert.Equal(9, markers.Count);
+		Assert.Equal(Find("SplinePoint0").transform.position.x, markers[0].x, 1);
+		Assert.Equal(Find("SplinePoint3").transform.position.y, markers[8].y, 1);
+		float length = 0;
+		for (int i = 1; i < markers.Count; i++)
+		{
+			Assert.True(markers[i].x > markers[i - 1].x);
+			length += (markers[i] - markers[i - 1]).magnitude;
+		}
+		Assert.True(length > (markers[8] - markers[0]).magnitude);
+		Assert.InRange(markers[4].y, -400, -340);
 	}
 }

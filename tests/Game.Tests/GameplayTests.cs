@@ -237,7 +237,7 @@ public class GameplayTests : DayTest
 	}
 
 	[Fact]
-	public void FirstDayTutorialWaitsForTapsAndIsNotShownAgain()
+	public void TutorialsCloseOnTheirActionsAndAreNotShownAgain()
 	{
 		StartDay(Settings.Locations.MiamiKeys, 0, false);
 		Play("wait 4");
@@ -250,6 +250,17 @@ public class GameplayTests : DayTest
 
 		Restart();
 		Assert.True(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut00_StartOfFirstGame));
+
+		StartDay(Settings.Locations.MiamiKeys, 2, false);
+		Play("wait 4");
+		Assert.Contains("Tap Recast", Look.Screen());
+		float time = Game.currentTime;
+		Play("click 20 600", "wait 2");
+		Assert.False(Game.hudScript.m_Tutorial.IsShowingTutorial());
+		Swap(FindSwap(true));
+		Play("wait 2");
+		Assert.True(Game.scoringScript.getTotalScore() > 0);
+		Assert.True(Game.currentTime < time);
 	}
 
 	[Fact]

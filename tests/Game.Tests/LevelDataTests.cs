@@ -19,17 +19,24 @@ public class LevelDataTests : GameTest
 		Assert.Same(trapped, Settings.CurrentLevel);
 		GridItem candidate = trapped.GridItems.Find(item => item.Type == GridItem.eType.Candidate);
 		Assert.Equal(64, trapped.Grid.Length);
-		bool besideRock = trapped.Grid[candidate.GridPosX - 1 + candidate.GridPosY * 8] != 0 || trapped.Grid[candidate.GridPosX + 1 + candidate.GridPosY * 8] != 0;
-		Assert.True(besideRock);
 		Assert.Contains(trapped.ActiveFish, af => af.Fish.Index == candidate.Index);
 
 		List<GridItem> frozen = Settings.getLevel((int)Settings.Locations.Antarctic, 0).GridItems;
 		Assert.True(frozen.TrueForAll(item => item.Type == GridItem.eType.IceBlockFish));
 		Assert.Contains(frozen, item => (item.GridPosX < 0 || item.GridPosX >= 8) && item.StartTime > 0);
 
+		// Rocks and the fish trapped beside them sit on the bottom row, with no cells under them to fall into or leave empty
 		foreach (LevelGroup group in trip.Groups)
 			foreach (Level level in group.Levels)
+			{
 				Assert.NotEqual(level.Name, LocalizationSystem.getSingleton.getLocalizedString(level.Name));
+				for (int i = 0; level.Grid != null && i < 56; i++) Assert.Equal(0, level.Grid[i]);
+				foreach (GridItem item in level.GridItems.FindAll(item => item.Type == GridItem.eType.Candidate))
+				{
+					Assert.Equal(7, item.GridPosY);
+					Assert.True(level.Grid[55 + item.GridPosX] != 0 || level.Grid[57 + item.GridPosX] != 0);
+				}
+			}
 	}
 
 	[Fact]

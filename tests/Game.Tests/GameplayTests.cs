@@ -286,7 +286,7 @@ public class GameplayTests : DayTest
 		Play("tap Play", "tap ArrowForward", "wait 1");
 		Assert.Contains("Cisco Pier", Look.Screen());
 		Assert.Contains("Day1 [day_locked]", Look.Screen());
-		Play("tap Day1", "wait 2");
+		Play("tap LocationMarker", "wait 2");
 		Assert.Equal("Frontend Scene", Engine.LoadedScene);
 	}
 }

@@ -121,7 +121,6 @@ namespace UnityEngine
 		public static void SetScreen(int width, int height) { Screen.s_Width = width; Screen.s_Height = height; }
 		public static void SeedRandom(int seed) { Random.s_Random = new System.Random(seed); }
 		public static void SetPlayerPrefsFile(string path) { PlayerPrefs.Reload(path); }
-		public static void SetLanguage(SystemLanguage language) { Application.s_Language = language; }
 
 		// Types into the open on-screen keyboard and closes it; false when none is open.
 		public static bool TypeText(string text)

@@ -171,8 +171,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		internal Collider m_Collider;
-		public float distance;
-		public Vector3 point;
 		public Collider collider { get { return m_Collider; } }
 	}
 

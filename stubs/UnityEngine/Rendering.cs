@@ -139,7 +139,7 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	[RequireComponent(typeof(MeshRenderer))]
 	public class TextMesh : Component
@@ -205,7 +205,7 @@ namespace UnityEngine
 		internal override void CopyFrom(Component source, Func<object, object> remap) { size = ((BoxCollider)source).size; center = ((BoxCollider)source).center; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox, SolidColor, Depth, Nothing }
 
 	public class Camera : Behaviour
 	{

@@ -7,18 +7,16 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27 }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Indonesian = 20, Italian = 21, Korean = 23, Spanish = 34, Thai = 36, Vietnamese = 39, Unknown = 40 }
+	public enum KeyCode { None, Escape }
+	public enum RuntimePlatform { Android, LinuxPlayer }
+	public enum SystemLanguage { Chinese, English, French, German, Indonesian, Italian, Korean, Spanish, Thai, Vietnamese, Unknown }
 	public enum iPhoneKeyboardType { Default = 0 }
 
 	public static class Application
 	{
-		internal static SystemLanguage s_Language = SystemLanguage.English;
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static SystemLanguage systemLanguage { get { return s_Language; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; }
-		public static string loadedLevelName { get { return Engine.LoadedScene; } }
 		public static void LoadLevel(string name) { Engine.RequestScene(name); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit() { Engine.QuitRequested = true; }
@@ -89,8 +87,6 @@ namespace UnityEngine
 					best = t;
 					found = true;
 					hitInfo.m_Collider = box;
-					hitInfo.distance = t;
-					hitInfo.point = ray.GetPoint(t);
 				}
 			}
 			return found;

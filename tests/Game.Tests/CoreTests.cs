@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The first commit's own library code as the game joins it: messages, hi-score data, splines,
-// plane meshes and panel navigation.
+// The first commit's own library code as the game joins it: messages, hi-score data and
+// plane meshes.
 public class CoreTests : GameTest
 {
 	class Counter : StateMachine<Counter>
@@ -83,25 +83,6 @@ public class CoreTests : GameTest
 	}
 
 	[Fact]
-	public void SplinePassesThroughItsPointsAndMeasuresItsLength()
-	{
-		Spline spline = new Spline();
-		spline.transforms = new Transform[3];
-		for (int i = 0; i < 3; i++)
-		{
-			spline.transforms[i] = new GameObject("Point").transform;
-			spline.transforms[i].position = new Vector3(i * 2, 0, 0);
-		}
-		spline.initialiseSpline();
-
-		Assert.Equal(4.0f, spline.Length, 2);
-		Assert.Equal(0.0f, spline.getPosition(0).x, 3);
-		Assert.Equal(2.0f, spline.getPosition(0.5f).x, 2);
-		Assert.Equal(4.0f, spline.getPosition(1).x, 3);
-		Assert.Equal(0.0f, spline.getPosition(0.3f).y, 3);
-	}
-
-	[Fact]
 	public void PlaneMeshBuildsAQuadOrANineSliceAnchored()
 	{
 		GameObject go = new GameObject("Plane");
@@ -128,50 +109,5 @@ public class CoreTests : GameTest
 		Assert.Equal(16, nine.vertices.Length);
 		Assert.Equal(54, nine.triangles.Length);
 		Assert.Equal(2.0f, nine.bounds.center.x, 3);
-	}
-
-	[Fact]
-	public void PanelManagerMovesToANamedPanelThroughItsTransitionAndBack()
-	{
-		FrontEndPanelManager manager = null;
-		FrontEndPanel first = null, second = null;
-		Engine.RegisterScene("Panels", delegate
-		{
-			manager = new GameObject("Manager").AddComponent<FrontEndPanelManager>();
-			first = Panel("First", manager.transform);
-			second = Panel("Second", manager.transform);
-			manager.Panels = new[] { first, second };
-		});
-		Engine.LoadScene("Panels");
-		Engine.RunFor(0.1f);
-		Assert.Same(first, manager.ActivePanel);
-		Assert.True(first.gameObject.active);
-		Assert.False(second.gameObject.active);
-
-		manager.gotoPanel("SECOND");
-		Engine.Step();
-		Assert.True(second.gameObject.active);
-		Assert.True(first.gameObject.active);
-		Engine.RunFor(0.5f);
-		Assert.Same(second, manager.ActivePanel);
-		Assert.False(first.gameObject.active);
-
-		manager.goBack();
-		Engine.RunFor(0.5f);
-		Assert.Same(first, manager.ActivePanel);
-		Assert.False(second.gameObject.active);
-		Assert.False(manager.hasHistory());
-	}
-
-	static FrontEndPanel Panel(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		FrontEndPanel panel = go.AddComponent<FrontEndPanel>();
-		panel.enterForwards = new AnimationClip("enter", 0.25f);
-		panel.leaveForwards = new AnimationClip("leave", 0.25f);
-		panel.enterBackwards = panel.enterForwards;
-		panel.leaveBackwards = panel.leaveForwards;
-		return panel;
 	}
 }

@@ -46,22 +46,3 @@ public abstract class GameTest : IDisposable
 		File.Delete(m_PrefsFile);
 	}
 }
-
-public static class Pointer
-{
-	// Presses at one screen point, moves over a few frames to another and releases there
-	public static void Drag(Vector3 from, Vector3 to)
-	{
-		Engine.SetMousePosition(from.x, from.y);
-		Engine.SetMouseButton(0, true);
-		Engine.Step();
-		for (int i = 1; i <= 4; i++)
-		{
-			Vector3 p = Vector3.Lerp(from, to, i / 4.0f);
-			Engine.SetMousePosition(p.x, p.y);
-			Engine.Step();
-		}
-		Engine.SetMouseButton(0, false);
-		Engine.Step();
-	}
-}

@@ -19,11 +19,11 @@ public class GameplayTests : DayTest
 		return n;
 	}
 
-	// A gadget charge the palette holds, dragged onto a column's pot
-	void DropGadget(int item, int column)
+	// A gadget charge the palette holds, dragged onto a column's pot or onto the column's bottom cell
+	void DropGadget(int item, int column, bool onTheBoard = false)
 	{
 		Vector3 from = Game.m_HUDCamera.WorldToScreenPoint(Game.itemPalette.items[item].transform.position);
-		Vector3 to = Camera.main.WorldToScreenPoint(Game.m_LobsterPots[column].transform.position);
+		Vector3 to = Camera.main.WorldToScreenPoint(onTheBoard ? Cells[column].transform.position : Game.m_LobsterPots[column].transform.position);
 		Play("drag " + from.x + " " + from.y + " " + to.x + " " + to.y);
 	}
 
@@ -40,6 +40,9 @@ public class GameplayTests : DayTest
 		DropGadget(0, 3);
 		Assert.False(Game.m_LobsterPots[3].isEmpty());
 		Assert.Equal(0, Game.itemPalette.items[0].count);
+		Game.itemPalette.addItem(GemType.Hyper, Vector3.zero);
+		DropGadget(2, 5, true);
+		Assert.Equal(GemType.Hyper, Game.m_LobsterPots[5].item.gemType);
 
 		Play("tap RecastButton", "wait 4");
 		int cell = System.Array.IndexOf(Board(), (int)GemType.Power);

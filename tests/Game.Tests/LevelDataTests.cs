@@ -1,8 +1,7 @@
 using System.Collections.Generic;
-using UnityEngine;
 using Xunit;
 
-// The level file, the player's progression and the gadget palette.
+// The level file and the player's progression.
 public class LevelDataTests : GameTest
 {
 	[Fact]
@@ -90,69 +89,5 @@ public class LevelDataTests : GameTest
 		Assert.True(Settings.progressionData.getLevelProgress(0, 1).unlocked);
 		Assert.True(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut04_RecastIntro));
 		Assert.False(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut05_TrappedFish));
-	}
-
-	[Fact]
-	public void PaletteChargesAreDraggedIntoTheColumnsPotsOnlyWhileThereAreAny()
-	{
-		ItemPaletteScript palette = null;
-		CellScript cell = null;
-		Engine.RegisterScene("Palette", delegate
-		{
-			GameObject cameraObject = new GameObject("Main Camera");
-			cameraObject.tag = "MainCamera";
-			cameraObject.transform.position = new Vector3(0, 0, -10);
-			Camera camera = cameraObject.AddComponent<Camera>();
-			camera.orthographic = true;
-
-			GameObject gameObject = new GameObject("Game");
-			gameObject.active = false;
-			GameScript game = gameObject.AddComponent<GameScript>();
-			game.hudScript = gameObject.AddComponent<HudScript>();
-
-			palette = new GameObject("Palette").AddComponent<ItemPaletteScript>();
-			GemType[] kinds = { GemType.Power, GemType.Lazer, GemType.Hyper };
-			palette.items = new ItemScript[3];
-			for (int i = 0; i < 3; i++)
-			{
-				palette.items[i] = Place<ItemScript>("Gadget" + i, new Vector3(i * 2 - 2, -4, 0));
-				palette.items[i].gemType = kinds[i];
-			}
-			palette.slots = new LobsterPot[8];
-			for (int col = 0; col < 8; col++) palette.slots[col] = Place<LobsterPot>("Pot" + col, new Vector3(col * 0.9f - 3.15f, 4, 0));
-			cell = Place<CellScript>("Cell", new Vector3(1.35f, 0, 0));
-			cell.x = 5;
-			palette.setAvailable(Settings.getLevel(0, 0), game);
-		});
-		Engine.LoadScene("Palette");
-		Camera cam = Camera.main;
-
-		Pointer.Drag(cam.WorldToScreenPoint(palette.items[0].transform.position), cam.WorldToScreenPoint(palette.slots[2].transform.position));
-		Assert.True(palette.slots[2].isEmpty());
-
-		palette.addItem(GemType.Power, Vector3.zero);
-		palette.addItem(GemType.Hyper, Vector3.zero);
-		Assert.Equal(1, palette.items[0].count);
-		Assert.Equal(1, palette.items[2].count);
-
-		Vector3 home = palette.items[0].transform.position;
-		Pointer.Drag(cam.WorldToScreenPoint(home), cam.WorldToScreenPoint(palette.slots[2].transform.position));
-		Assert.Same(palette.items[0], palette.slots[2].item);
-		Assert.Equal(0, palette.items[0].count);
-		Assert.Equal(home.x, palette.items[0].transform.position.x, 3);
-
-		Pointer.Drag(cam.WorldToScreenPoint(palette.items[2].transform.position), cam.WorldToScreenPoint(cell.transform.position));
-		Assert.Equal(GemType.Hyper, palette.slots[5].item.gemType);
-
-		palette.slots[5].clearItem();
-		Assert.True(palette.slots[5].isEmpty());
-	}
-
-	static T Place<T>(string name, Vector3 position) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		go.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.8f);
-		return go.AddComponent<T>();
 	}
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 	public enum KeyCode { None, Escape }
 	public enum RuntimePlatform { Android, LinuxPlayer }
 	public enum SystemLanguage { Chinese, English, French, German, Indonesian, Italian, Korean, Spanish, Thai, Vietnamese, Unknown }
-	public enum iPhoneKeyboardType { Default = 0 }
+	public enum iPhoneKeyboardType { Default }
 
 	public static class Application
 	{

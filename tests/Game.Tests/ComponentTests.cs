@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -128,7 +129,7 @@ public class ComponentTests : GameTest
 	[Fact]
 	public void SplineRunsThroughTheScenesPointsSmoothly()
 	{
-		System.Collections.Generic.List<Vector3> markers = new System.Collections.Generic.List<Vector3>();
+		List<Vector3> markers = new List<Vector3>();
 		foreach (GameObject go in Engine.Objects()) if (go.name == "SplineMarker") markers.Add(go.transform.position);
 		Assert.Equal(9, markers.Count);
 		Assert.Equal(Find("SplinePoint0").transform.position.x, markers[0].x, 1);

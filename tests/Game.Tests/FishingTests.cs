@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -146,8 +147,7 @@ public class FishingTests : DayTest
 		Play("wait 5");
 		Assert.Contains(") Hint\n", Look.Screen());
 		int[] move = FindSwap(true);
-		System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		Swap(move);
 		Assert.Contains("SuccesfulSwap", sounds);
 		Assert.DoesNotContain("UnsuccesfulSwap", sounds);
@@ -167,8 +167,7 @@ public class FishingTests : DayTest
 	{
 		StartDay(Settings.Locations.MiamiKeys, 3);
 		int[] before = Board();
-		System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		Swap(FindSwap(false));
 		Assert.Contains("UnsuccesfulSwap", sounds);
 		Play("wait 2");
@@ -181,8 +180,7 @@ public class FishingTests : DayTest
 	{
 		Settings.getLevel(0, 3).Time = 25;
 		StartDay(Settings.Locations.MiamiKeys, 3);
-		System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		Play("wait 5");
 		Assert.Contains("timer_warning", sounds);
 		Assert.True(Game.currentTime < 20);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -100,8 +101,7 @@ public class FrontendTests : GameTest
 		Assert.Contains("Volume [volume_off]", Look.Screen());
 		Assert.DoesNotContain("MusicNote(Clone)", Look.Screen());
 		Assert.Equal(0.0f, MusicMgr.getSingleton.GetComponent<AudioSource>().volume);
-		System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		Play("tap Back");
 		Assert.Empty(sounds);
 

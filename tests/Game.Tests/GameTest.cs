@@ -39,6 +39,14 @@ public abstract class GameTest : IDisposable
 		Settings.initialise();
 	}
 
+	// The clips the game plays from now on
+	protected static List<string> RecordSounds()
+	{
+		List<string> sounds = new List<string>();
+		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		return sounds;
+	}
+
 	public void Dispose()
 	{
 		Assert.Empty(Engine.Exceptions);

@@ -48,8 +48,7 @@ public class GameplayTests : DayTest
 		int cell = System.Array.IndexOf(Board(), (int)GemType.Power);
 		Assert.Equal(3, cell % 8);
 		Vector3 at = Camera.main.WorldToScreenPoint(Cells[cell].transform.position);
-		List<string> sounds = new List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		Play("click " + at.x + " " + at.y, "wait 3");
 		Assert.Contains("PowerNetUsed", sounds);
 		Assert.True(Game.scoringScript.getTotalScore() > 0);
@@ -66,8 +65,7 @@ public class GameplayTests : DayTest
 		DropGadget(1, 2);
 		DropGadget(2, 5);
 		Play("tap RecastButton", "wait 4");
-		List<string> sounds = new List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 
 		int zapper = System.Array.IndexOf(Board(), (int)GemType.Hyper);
 		int neighbour = zapper % 8 < 7 ? zapper + 1 : zapper - 1;
@@ -106,8 +104,7 @@ public class GameplayTests : DayTest
 	public void TwoMinesSideBySideExplodeAndSinkTheBoat()
 	{
 		StartDay(Settings.Locations.MiamiKeys, 3);
-		List<string> sounds = new List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		int mine = System.Array.IndexOf(Board(), (int)GemType.Bomb);
 		int beside = mine % 8 < 7 ? mine + 1 : mine - 1;
 		CellScript cell = Cells[beside];
@@ -200,8 +197,7 @@ public class GameplayTests : DayTest
 		Play("tap RecastButton", "wait 4");
 		int gadget = System.Array.IndexOf(Board(), (int)GemType.Power);
 		Assert.Equal(rock + 8, gadget);
-		List<string> sounds = new List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		Vector3 at = Camera.main.WorldToScreenPoint(Cells[gadget].transform.position);
 		Play("click " + at.x + " " + at.y, "wait 3");
 		Assert.Contains("PowerRemovesDebris", sounds);
@@ -231,8 +227,7 @@ public class GameplayTests : DayTest
 		DropGadget(0, ice % 8);
 		Play("tap RecastButton", "wait 4");
 		int gadget = System.Array.IndexOf(Board(), (int)GemType.Power);
-		List<string> sounds = new List<string>();
-		Engine.OnSound = delegate(string clip, float volume) { sounds.Add(clip); };
+		List<string> sounds = RecordSounds();
 		Vector3 at = Camera.main.WorldToScreenPoint(Cells[gadget].transform.position);
 		Play("click " + at.x + " " + at.y, "wait 3");
 		Assert.Contains("IceCubeBroken", sounds);

@@ -43,12 +43,14 @@ public static partial class Scenes
 		gui.guiCamera.orthographicSize = 0.5f;
 		gui.screenPosition = new Vector3(120, 700, 0);
 
-		// Dragging: a strip that follows the pointer, glides, snaps to its step and stays in its limits
+		// Dragging: an area in a frame that drags a strip, which follows the pointer, glides, snaps to its step and stays in its limits
 		FrontEndPanelManager manager = new GameObject("Components").AddComponent<FrontEndPanelManager>();
 		manager.panelCameras = new[] { camera };
 		FrontEndPanel panel = Kit.Panel("ComponentsPanel", manager.transform);
 		manager.Panels = new[] { panel };
-		FrontEndDrag drag = Kit.Obj("DragArea", panel.transform, 0, 300).AddComponent<FrontEndDrag>();
+		FrontEndItem frame = Kit.Obj("DragFrame", panel.transform, 0, 300).AddComponent<FrontEndItem>();
+		frame.GetComponent<BoxCollider>().size = Vector3.zero;
+		FrontEndDrag drag = Kit.Obj("DragArea", frame.transform, 0, 0).AddComponent<FrontEndDrag>();
 		drag.GetComponent<BoxCollider>().size = new Vector3(700, 120, 10);
 		drag.uiCamera = camera;
 		drag.target = Kit.Sprite("Strip", null, 0, 300, "strip").gameObject.AddComponent<DragTarget>();

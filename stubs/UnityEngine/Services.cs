@@ -15,6 +15,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		// The player runs no editor: it is always playing
+		public static bool isPlaying { get { return true; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; }
 		public static void LoadLevel(string name) { Engine.RequestScene(name); }

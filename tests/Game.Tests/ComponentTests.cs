@@ -78,6 +78,22 @@ public class ComponentTests : GameTest
 
 		Program.Run("drag 384 812 984 812");
 		Assert.Equal(200, strip.position.x, 1);
+
+		// flicked up, a strip that also moves vertically slows and comes to rest on a step
+		DragTarget target = strip.GetComponent<DragTarget>();
+		target.vertical = true;
+		target.stepY = 50;
+		target.minY = -1000;
+		target.maxY = 1000;
+		Engine.SetMousePosition(384, 812);
+		Engine.SetMouseButton(0, true);
+		Engine.Step();
+		Engine.SetMousePosition(384, 822);
+		Engine.Step();
+		Engine.SetMouseButton(0, false);
+		Engine.RunFor(3);
+		Assert.InRange(strip.position.y, 250, 400);
+		Assert.Equal(0, strip.position.y % 50, 1);
 	}
 
 	[Fact]
@@ -142,5 +158,16 @@ public class ComponentTests : GameTest
 		}
 		Assert.True(length > (markers[8] - markers[0]).magnitude);
 		Assert.InRange(markers[4].y, -400, -340);
+
+		// a long section and short ones after it: the middle of the path lies in the long one
+		Spline uneven = new Spline();
+		uneven.transforms = new Transform[5];
+		for (int i = 0; i < 5; i++)
+		{
+			uneven.transforms[i] = new GameObject("UnevenPoint").transform;
+			uneven.transforms[i].position = new Vector3(i == 0 ? 0 : 990 + i * 10, 0, 0);
+		}
+		uneven.initialiseSpline();
+		Assert.InRange(uneven.getPosition(0.5f).x, 0, 1000);
 	}
 }

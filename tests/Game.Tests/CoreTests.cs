@@ -9,6 +9,7 @@ public class CoreTests : GameTest
 	class Counter : StateMachine<Counter>
 	{
 		public int m_Restarts;
+		public int m_Messages;
 		public override Counter getOwner() { return this; }
 	}
 
@@ -19,6 +20,7 @@ public class CoreTests : GameTest
 		public override void Exit(Counter entity) { }
 		public override bool OnMessage(Counter entity, Message msg)
 		{
+			entity.m_Messages++;
 			if (msg.m_Hash != Hash.MakeHash("Restart")) return false;
 			entity.m_Restarts++;
 			entity.ChangeState(new Restarted());
@@ -39,6 +41,7 @@ public class CoreTests : GameTest
 
 		Dispatcher.SendMessage(counter, counter, Hash.MakeHash("Recast"));
 		Assert.IsType<Counting>(counter.m_currentState);
+		Assert.Equal(1, counter.m_Messages);
 		Dispatcher.SendMessage(counter, counter, Hash.MakeHash("Restart"));
 
 		Assert.Equal(1, counter.m_Restarts);
@@ -109,5 +112,16 @@ public class CoreTests : GameTest
 		Assert.Equal(16, nine.vertices.Length);
 		Assert.Equal(54, nine.triangles.Length);
 		Assert.Equal(2.0f, nine.bounds.center.x, 3);
+
+		// cut at half its width: the last two columns close up on the cut, the first two stay
+		plane.horizontalSlice(0.5f);
+		Mesh cut = go.GetComponent<MeshFilter>().mesh;
+		for (int row = 0; row < 4; row++)
+		{
+			Assert.Equal(0.5f, cut.vertices[row * 4 + 1].x, 3);
+			Assert.Equal(2.0f, cut.vertices[row * 4 + 2].x, 3);
+			Assert.Equal(2.0f, cut.vertices[row * 4 + 3].x, 3);
+			Assert.Equal(0.5f, cut.uv[row * 4 + 3].x, 3);
+		}
 	}
 }

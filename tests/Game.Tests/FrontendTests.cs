@@ -54,6 +54,11 @@ public class FrontendTests : GameTest
 		Assert.Equal("HiScores", Manager.ActivePanel.name);
 		Play("tap Back", "tap Back");
 		Assert.Equal("MainMenu", Manager.ActivePanel.name);
+
+		// past a hundred panels forward, Back still leads to the one before
+		for (int i = 0; i <= 100; i++) Manager.gotoPanel(i % 2 == 0 ? "HelpScreen" : "Options");
+		Play("wait 0.5", "tap Back");
+		Assert.Equal("Options", Manager.ActivePanel.name);
 	}
 
 	[Fact]

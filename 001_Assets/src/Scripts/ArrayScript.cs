@@ -11,7 +11,8 @@ public class ArrayScript : MonoBehaviour
 	
 	void Awake()
 	{
-		if ((objectA != null) && (objectB != null))
+		// copies made in the editor would be saved with the scene and made again on every awake
+		if (Application.isPlaying && (objectA != null) && (objectB != null))
 		{
 			Vector3 offset = objectB.transform.position - objectA.transform.position;
 			Vector3 loc = objectB.transform.position + offset;

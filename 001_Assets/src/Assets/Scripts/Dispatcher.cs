@@ -100,9 +100,10 @@ public class Hash
     }
     public static Hash MakeHash(string name, Hash uParentHashValue)
     {
-        if (m_Map.ContainsKey(name))
+        string key = (uParentHashValue != null) ? uParentHashValue.m_uHash + "/" + name : name;
+        if (m_Map.ContainsKey(key))
         {
-            return m_Map[name];
+            return m_Map[key];
         }
 		
         Hash hash = new Hash(uParentHashValue);
@@ -118,7 +119,7 @@ public class Hash
             hash.m_uHash = hash.m_uHash << 5 ^ hash.m_uHash >> 27 ^ ch;
         }
 
-        m_Map[name] = hash;
+        m_Map[key] = hash;
         return hash;
     }
 }
@@ -267,6 +268,7 @@ public abstract class StateMachine<entity_type> : MonoBehaviour
         if (m_currentState != null)
         {
             m_currentState.OnMessage(m_Owner, message);
+            return (true);
         }
         return (false);
 	}

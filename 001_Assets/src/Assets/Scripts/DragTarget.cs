@@ -57,6 +57,8 @@ public class DragTarget : MonoBehaviour
 				}
 			}
 			
+			velocity.y -= Mathf.Clamp(velocity.y, -decel * Time.deltaTime, decel * Time.deltaTime);
+			
 			if (velocity.sqrMagnitude <= (0.01f))
 			{
 				autoAdjust();

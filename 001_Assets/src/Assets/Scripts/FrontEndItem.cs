@@ -51,6 +51,19 @@ public class FrontEndItem : MonoBehaviour {
 		itemStart();
 	}
 	
+	// The nearest item above me: the one that updates me
+	FrontEndItem getParentItem() {
+		for (Transform parent = this.transform.parent; parent != null; parent = parent.parent) {
+			 Component p = parent.GetComponent(typeof(FrontEndItem));
+			
+			if (p != null) {
+				return (FrontEndItem)p;
+			}
+		}
+		
+		return null;
+	}
+	
 	public FrontEndPanel getParentPanel() {
 		for (Transform parent = this.transform.parent; parent != null; parent = parent.parent) {
 			 Component p = parent.GetComponent(typeof(FrontEndPanel));
@@ -97,7 +110,7 @@ public class FrontEndItem : MonoBehaviour {
 		if (bMouseDown)
 		{
 			foreach (Component c in m_Children) {
-			if (c is FrontEndItem && c != this)
+			if (c is FrontEndItem && c != this && ((FrontEndItem)c).getParentItem() == this)
 			{
 				FrontEndItem fei = (FrontEndItem)c;
 				activeItem = fei.itemUpdate(ray, activeItem, hitObject);

@@ -145,11 +145,10 @@ public class Spline
 		u = Mathf.Clamp(u, 0,1);
 
 		int i = Mathf.Clamp((int)(u * (nSections)), 0, nSections-1);
-		float start = m_sectionStart[i];
 		
-		if(u < start && i>0)
+		while(u < m_sectionStart[i] && i>0)
 			i--;
-		else if(i < nSections-1 && u >= m_sectionStart[i+1])
+		while(i < nSections-1 && u >= m_sectionStart[i+1])
 			i++;
 
 		Vector3[] section_points = getSection(i);
@@ -170,7 +169,7 @@ public class Spline
 		{
 			float u = (float)k / (float)n;
 			
-			if(u >= m_sectionStart[i] + m_sectionLength[i] && i < nSections-1)
+			while(u >= m_sectionStart[i] + m_sectionLength[i] && i < nSections-1)
 			{
 				i++;
 				section_points = getSection(i);

@@ -219,6 +219,12 @@ public class FrontEndPanelManager : MonoBehaviour
 			LeavingPanel.runTransition(FrontEndPanel.TransitionAnimType.LeaveForwards);
 			LeavingPanel.SendMessage("OnExitPanel", SendMessageOptions.DontRequireReceiver);
 			
+			if (m_CurrentIndex == m_History.Length)
+			{
+				// full: forget the oldest panel
+				System.Array.Copy(m_History, 1, m_History, 0, m_History.Length - 1);
+				m_CurrentIndex--;
+			}
 			m_History[m_CurrentIndex] = LeavingPanel;
 			m_CurrentIndex++;
 		}
@@ -266,6 +272,12 @@ public class FrontEndPanelManager : MonoBehaviour
 		{	
 			LeavingPanel.SendMessage("OnExitPanel", SendMessageOptions.DontRequireReceiver);
 			
+			if (m_CurrentIndex == m_History.Length)
+			{
+				// full: forget the oldest panel
+				System.Array.Copy(m_History, 1, m_History, 0, m_History.Length - 1);
+				m_CurrentIndex--;
+			}
 			m_History[m_CurrentIndex] = LeavingPanel;
 			m_CurrentIndex++;
 		}

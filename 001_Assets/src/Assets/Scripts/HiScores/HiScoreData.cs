@@ -114,7 +114,7 @@ public class HiScoreData
         int scoreNum = 0;
         foreach (string key in tokens)
         {
-            string[] keyValue = key.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] keyValue = key.Split(new char[] { '=' }, 2);
             if (keyValue[0] == "total")
             {
                 totalScores = Convert.ToInt32(keyValue[1]);

@@ -410,44 +410,44 @@ public class PlaneMesh : MonoBehaviour
 			
 			if( cutoffX >= verts[0].x && cutoffX < verts[1].x )
 			{
-				for( int i = 4; i < 16; ++i )
+				for( int i = 0; i < 16; ++i )
 				{
-					sliceVerts[i].x = cutoffX;
+					if( i % 4 >= 1 ) { sliceVerts[i].x = cutoffX; }
 				}
 							
-				fRatio = (cutoffX - verts[0].x) / (verts[4].x - verts[0].x);
-				float newU = (uvs[4].x - uvs[0].x) * fRatio + uvs[0].x;
-				for( int i = 4; i < 16; ++i )
+				fRatio = (cutoffX - verts[0].x) / (verts[1].x - verts[0].x);
+				float newU = (uvs[1].x - uvs[0].x) * fRatio + uvs[0].x;
+				for( int i = 0; i < 16; ++i )
 				{
-					sliceUvs[i].x = newU;
+					if( i % 4 >= 1 ) { sliceUvs[i].x = newU; }
 				}
 			}
 			else if( cutoffX >= verts[1].x && cutoffX <= verts[2].x )
 			{
-				for( int i = 8; i < 16; ++i )
+				for( int i = 0; i < 16; ++i )
 				{
-					sliceVerts[i].x = cutoffX;
+					if( i % 4 >= 2 ) { sliceVerts[i].x = cutoffX; }
 				}
 				
-				fRatio = (cutoffX - verts[4].x) / (verts[8].x - verts[4].x);
-				float newU = (uvs[8].x - uvs[4].x) * fRatio + uvs[4].x;
-				for( int i = 8; i < 16; ++i )
+				fRatio = (cutoffX - verts[1].x) / (verts[2].x - verts[1].x);
+				float newU = (uvs[2].x - uvs[1].x) * fRatio + uvs[1].x;
+				for( int i = 0; i < 16; ++i )
 				{
-					sliceUvs[i].x = newU;
+					if( i % 4 >= 2 ) { sliceUvs[i].x = newU; }
 				}
 			}
 			else
 			{
-				for( int i = 12; i < 16; ++i )
+				for( int i = 0; i < 16; ++i )
 				{
-					sliceVerts[i].x = cutoffX;
+					if( i % 4 == 3 ) { sliceVerts[i].x = cutoffX; }
 				}
 							
-				fRatio = (cutoffX - verts[8].x) / (verts[12].x - verts[8].x);
-				float newU = (uvs[12].x - uvs[8].x) * fRatio +uvs[8].x;
-				for( int i = 12; i < 16; ++i )
+				fRatio = (cutoffX - verts[2].x) / (verts[3].x - verts[2].x);
+				float newU = (uvs[3].x - uvs[2].x) * fRatio +uvs[2].x;
+				for( int i = 0; i < 16; ++i )
 				{
-					sliceUvs[i].x = newU;
+					if( i % 4 == 3 ) { sliceUvs[i].x = newU; }
 				}
 			}
 			
@@ -534,6 +534,29 @@ public class PlaneMesh : MonoBehaviour
 					sliceUvs[i].y = newV;
 				}
 			}
+			
+			MeshFilter filter = base.GetComponent<MeshFilter>();
+			Mesh mesh = filter.mesh;
+			mesh.vertices = sliceVerts;
+			mesh.uv = sliceUvs;
+		}
+		else
+		{
+			float cutoffY = actualHeight*fRatio+verts[1].y;
+			for( int i = 0; i < 4; ++i )
+			{
+				sliceVerts[i].x = verts[i].x;
+				sliceVerts[i].y = verts[i].y;
+				sliceVerts[i].z = verts[i].z;
+				sliceUvs[i].x = uvs[i].x;
+				sliceUvs[i].y = uvs[i].y;
+			}
+			
+			sliceVerts[0].y = cutoffY;
+			sliceVerts[3].y = cutoffY;
+			float newV = (uvs[0].y - uvs[1].y) * fRatio + uvs[1].y;
+			sliceUvs[0].y = newV;
+			sliceUvs[3].y = newV;
 			
 			MeshFilter filter = base.GetComponent<MeshFilter>();
 			Mesh mesh = filter.mesh;

@@ -92,6 +92,6 @@ public class AmbientSound : MonoBehaviour {
     
 	void SelectNextTimeToPlay()
 	{
-	    m_fTimeUntilNextPlay=m_RandomIntervalMin+Random.Range((float)m_RandomIntervalMin,(float)m_RandomIntervalMax);
+	    m_fTimeUntilNextPlay=Random.Range((float)m_RandomIntervalMin,(float)m_RandomIntervalMax);
 	}
 }

@@ -37,12 +37,16 @@ public class BossTests : GameTest
 		Program.Run("wait 6");
 		Assert.DoesNotContain("Fade", Look.Screen());
 		Assert.Contains("Little / Penguins!", Look.Screen());
+		Program.Run("wait 3");
 		Program.Run("click 300 300");
 		Assert.Contains("My children", Look.Screen());
+		Program.Run("wait 3.5");
 		Program.Run("click 300 300");
 		Assert.Contains("Please bring", Look.Screen());
+		Program.Run("wait 3.5");
 		Program.Run("click 300 300");
 		Assert.Contains("Now go!", Look.Screen());
+		Program.Run("wait 3.5");
 		Program.Run("click 300 300");
 		Assert.DoesNotContain("Now go!", Look.Screen());
 		Assert.Equal("Vanessa Scene", Engine.LoadedScene);

@@ -138,6 +138,15 @@ public class FishingTests : DayTest
 		Assert.Same(GameScript.InGame, Game.m_currentState);
 		Assert.Contains(") ||\n", Look.Screen());
 		Assert.Contains("Fish", Look.Screen());
+
+		// the gulls call again within their interval
+		AmbientSound gulls = Game.m_AmbientSounds[1];
+		gulls.m_RandomIntervalMin = gulls.m_RandomIntervalMax = 2;
+		gulls.Stop();
+		gulls.Play();
+		List<string> sounds = RecordSounds();
+		Play("wait 3");
+		Assert.Contains("ambient_gulls", sounds);
 	}
 
 	[Fact]

@@ -108,6 +108,8 @@ public class GameplayTests : DayTest
 		int mine = System.Array.IndexOf(Board(), (int)GemType.Bomb);
 		int beside = mine % 8 < 7 ? mine + 1 : mine - 1;
 		CellScript cell = Cells[beside];
+		// the mines' cells have a splash but no bubbles
+		Cells[mine].bubblesEffect = cell.bubblesEffect = null;
 		cell.gem.makeDeactive();
 		MethodInfo addGem = typeof(GameScript).GetMethod("addGem", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(CellScript), typeof(GemScript) }, null);
 		((GemScript)addGem.Invoke(Game, new object[] { cell, Game.bombObject })).makeActive();
@@ -242,6 +244,8 @@ public class GameplayTests : DayTest
 		Assert.True(Game.hudScript.m_Tutorial.IsShowingTutorial());
 		Assert.Contains("Swap two fish next to each other", Look.Screen());
 		Assert.Contains("Penguin [piccolo]", Look.Screen());
+		// the arrow points down from the speech bubble to the daily catch
+		Assert.True(Game.hudScript.m_Tutorial.m_HelpArrow.transform.right.y < 0);
 		Play("click 384 600", "wait 4", "click 384 600", "wait 2");
 		Assert.False(Game.hudScript.m_Tutorial.IsShowingTutorial());
 		Assert.True(Settings.progressionData.GetHaveSeenTutorial(TutorialHud.eTutorialID.Tut00_StartOfFirstGame));

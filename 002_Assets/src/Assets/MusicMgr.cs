@@ -97,6 +97,7 @@ public class MusicMgr : MonoBehaviour
     {
         if (eVolume == GlobalSettings.VolumeSetting.FULL_VOLUME)
         {
+            m_fVolume = 1.0f;
             SetCurrentVolume(1.0f);
         }
         else
@@ -239,7 +240,7 @@ public class MusicMgr : MonoBehaviour
 
     public void Play(MusicModeEnum eMusicMode, float fFadeIn)
     {
-        if (m_bIsPaused)
+        if (m_bIsPaused && eMusicMode == m_eMusicMode)
         {
             Resume();
         }
@@ -247,6 +248,7 @@ public class MusicMgr : MonoBehaviour
         {
             if (m_listAudioClips != null && (int)eMusicMode < m_listAudioClips.Length)
             {
+                m_bIsPaused = false;
                 m_eMusicMode = eMusicMode;
                 m_fFadeInSpeed = m_fFadeOutSpeed = -1;
                 m_bIsTransition = false;

@@ -308,7 +308,7 @@ public class SwipeablePages
 		for ( int i = 0; i < numButtons; ++i )
 		{
 			BoxCollider button = m_NoDragOverButtonColliders[ i ];
-			Vector3 buttonSize = button.size;
+			Vector3 buttonSize = button.size * 0.5f;
 			Vector3 buttonPosition = button.transform.position;
 			if ( (vPos.x > (buttonPosition.x - buttonSize.x)) && (vPos.x < (buttonPosition.x + buttonSize.x)) 
 			  && (vPos.y > (buttonPosition.y - buttonSize.y)) && (vPos.y < (buttonPosition.y + buttonSize.y)) )

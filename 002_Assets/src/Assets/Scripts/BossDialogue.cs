@@ -64,7 +64,7 @@ public class BossDialogue
 		if (m_fTimer >= 0.0f)
 			m_fTimer -= Time.deltaTime;
 		
-        if (Input.GetButtonDown("Fire1"))
+        if (m_fTimer < 0.0f && Input.GetButtonDown("Fire1"))
         {
             Next();
             return true;

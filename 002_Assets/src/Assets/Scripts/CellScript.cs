@@ -94,7 +94,7 @@ public class CellScript : MonoBehaviour
 		{
 			if (explodeEffect != null)
 			{
-				bubblesEffect.ClearParticles();
+				explodeEffect.ClearParticles();
 				explodeEffect.enabled = true;
 				explodeEffect.Emit();
 			}

@@ -127,7 +127,7 @@ public class SpeechText : MonoBehaviour
             int NumCharsToShow = (int)m_fNumCharsToShow;
             if (NumCharsToShow != m_PrevNumCharsToShow)
             {
-                m_TotalCharsShown += NumCharsToShow - m_PrevNumCharsToShow;
+                m_TotalCharsShown += Mathf.Min(NumCharsToShow, m_TextLines[m_CurrentLine].Length) - m_PrevNumCharsToShow;
                 m_PrevNumCharsToShow = NumCharsToShow;
                 int LineLength = m_TextLines[m_CurrentLine].Length;
                 if (NumCharsToShow < LineLength)

@@ -342,6 +342,10 @@ public class TutorialHud : MonoBehaviour
 
                 // Assumes arrow itself points right
                 float fAngle = Vector3.Angle(Vector3.right, vDir);
+                if (vDir.y < 0.0f)
+                {
+                    fAngle = -fAngle;
+                }
                 transHelpArrow.localRotation = Quaternion.Euler(0, 0, fAngle);
             }
             else

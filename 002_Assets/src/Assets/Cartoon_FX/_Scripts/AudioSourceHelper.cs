@@ -28,7 +28,7 @@ public class AudioSourceHelper : MonoBehaviour
         if (m_bFadingVolume)
         {
             m_fSetVolume = m_fTargetVolume;
-            m_Audio.volume = m_fTargetVolume;
+            m_Audio.volume = m_fTargetVolume * m_fMute;
             m_bFadingVolume = false;
         }
         if (m_Audio != null)

@@ -1376,6 +1376,7 @@ public class GameScript : StateMachine<GameScript>
 				m_bMouseDown = true;
 				
 				tapStart0 = Input.mousePosition;
+				tapEnd0 = tapStart0;
 				tapCell = getCell( tapStart0 );
 				
 				if( cursor != null )

@@ -40,7 +40,8 @@ public static partial class Scenes
 		for (int i = 0; i < 10; i++)
 		{
 			int frame = Mathf.Min(i, 8);
-			ComicCameraPos pos = Kit.Obj("CameraPos" + i, boss.transform, (frame % 3 - 1) * 500, (1 - frame / 3) * 500).AddComponent<ComicCameraPos>();
+			// the last stop overlooks the whole page from its centre
+			ComicCameraPos pos = Kit.Obj("CameraPos" + i, boss.transform, i == 9 ? 0 : (frame % 3 - 1) * 500, i == 9 ? 0 : (1 - frame / 3) * 500).AddComponent<ComicCameraPos>();
 			pos.transform.position = new Vector3(pos.transform.position.x, pos.transform.position.y, -100);
 			Camera framing = pos.gameObject.AddComponent<Camera>();
 			framing.enabled = false;

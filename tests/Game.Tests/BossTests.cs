@@ -19,6 +19,9 @@ public class BossTests : GameTest
 		Assert.Contains("Frame1 [BossComics/comic_clawd_bw]", Look.Screen());
 		Program.Run("wait 6");
 		Assert.Contains(") Frame4", Look.Screen());
+		Camera comic = ((BossScene)Object.FindObjectOfType(typeof(BossScene))).m_ComicCamera;
+		while (comic.orthographicSize < 900 && Engine.LoadedScene == "Boss Scene") Engine.Step();
+		Assert.Equal(Vector3.zero.ToString(), new Vector3(comic.transform.position.x, comic.transform.position.y, 0).ToString());
 		Program.Run("wait 30");
 		Assert.Equal("Fishing Scene", Engine.LoadedScene);
 

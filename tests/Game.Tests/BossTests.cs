@@ -21,7 +21,8 @@ public class BossTests : GameTest
 		Assert.Contains(") Frame4", Look.Screen());
 		Camera comic = ((BossScene)Object.FindObjectOfType(typeof(BossScene))).m_ComicCamera;
 		while (comic.orthographicSize < 900 && Engine.LoadedScene == "Boss Scene") Engine.Step();
-		Assert.Equal(Vector3.zero.ToString(), new Vector3(comic.transform.position.x, comic.transform.position.y, 0).ToString());
+		Assert.Equal(0, comic.transform.position.x, 0);
+		Assert.Equal(0, comic.transform.position.y, 0);
 		Program.Run("wait 30");
 		Assert.Equal("Fishing Scene", Engine.LoadedScene);
 

@@ -219,12 +219,7 @@ public class FrontEndPanelManager : MonoBehaviour
 			LeavingPanel.runTransition(FrontEndPanel.TransitionAnimType.LeaveForwards);
 			LeavingPanel.SendMessage("OnExitPanel", SendMessageOptions.DontRequireReceiver);
 			
-			if (m_CurrentIndex == m_History.Length)
-			{
-				// full: forget the oldest panel
-				System.Array.Copy(m_History, 1, m_History, 0, m_History.Length - 1);
-				m_CurrentIndex--;
-			}
+			makeRoomInHistory();
 			m_History[m_CurrentIndex] = LeavingPanel;
 			m_CurrentIndex++;
 		}
@@ -272,12 +267,7 @@ public class FrontEndPanelManager : MonoBehaviour
 		{	
 			LeavingPanel.SendMessage("OnExitPanel", SendMessageOptions.DontRequireReceiver);
 			
-			if (m_CurrentIndex == m_History.Length)
-			{
-				// full: forget the oldest panel
-				System.Array.Copy(m_History, 1, m_History, 0, m_History.Length - 1);
-				m_CurrentIndex--;
-			}
+			makeRoomInHistory();
 			m_History[m_CurrentIndex] = LeavingPanel;
 			m_CurrentIndex++;
 		}
@@ -367,6 +357,16 @@ public class FrontEndPanelManager : MonoBehaviour
 	public void resetHistory()
 	{
 		m_CurrentIndex = 0;
+	}
+
+	// A full history forgets its oldest panel
+	void makeRoomInHistory()
+	{
+		if (m_CurrentIndex == m_History.Length)
+		{
+			System.Array.Copy(m_History, 1, m_History, 0, m_History.Length - 1);
+			m_CurrentIndex--;
+		}
 	}
 
 	public void getPanels()

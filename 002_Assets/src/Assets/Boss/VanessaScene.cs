@@ -56,7 +56,7 @@ public class VanessaScene : BossSceneBase
             }
         }
 
-        m_SunTransform.Rotate(0, 0, (Time.deltaTime + 0.05f));
+        m_SunTransform.Rotate(0, 0, (Time.deltaTime * 4.0f));
     }
 
     private IEnumerator TalkAnims()

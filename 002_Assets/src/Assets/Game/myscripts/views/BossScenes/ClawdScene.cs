@@ -74,7 +74,7 @@ public class ClawdScene : BossSceneBase
 			}
 		}
 		
-		m_SunTransform.Rotate(0.0f, 0.0f, Time.deltaTime + 0.05f);
+		m_SunTransform.Rotate(0.0f, 0.0f, Time.deltaTime * 4.0f);
 	}
 	
 	

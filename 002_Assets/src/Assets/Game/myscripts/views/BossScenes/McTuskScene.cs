@@ -75,7 +75,7 @@ public class McTuskScene : BossSceneBase
 			StartCoroutine(TalkAnims());
 		}
 		
-		m_SunTransform.Rotate(0.0f, 0.0f, Time.deltaTime + 0.05f);
+		m_SunTransform.Rotate(0.0f, 0.0f, Time.deltaTime * 4.0f);
 	}
 	
 	private IEnumerator TalkAnims()

@@ -60,7 +60,7 @@ public class DailyCatchIntroScript : StateMachine<DailyCatchIntroScript>
 			entity.m_fTimer -= Time.deltaTime;
 			if (entity.m_fTimer < 0)
 			{
-				entity.ChangeState (stateShowNextFishCount);
+				entity.ChangeState (entity.m_NumFishTypes > 0 ? stateShowNextFishCount : stateIdle);
 			}
 		}
 		public override void Exit(DailyCatchIntroScript entity)
@@ -168,7 +168,7 @@ public class DailyCatchIntroScript : StateMachine<DailyCatchIntroScript>
 			}
 		}
 		
-		m_NumFishTypes = CatchItemsUsed;
+		m_NumFishTypes = Mathf.Min(CatchItemsUsed, m_CatchItems.Length);
 		
 		for (;CatchItemsUsed<m_CatchItems.Length; CatchItemsUsed++)
 		{

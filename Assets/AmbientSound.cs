@@ -26,7 +26,7 @@ public class AmbientSound : MonoBehaviour {
 	}
 
     void VolumeEvent(GlobalSettings.VolumeSetting volume) {
-        if (volume == GlobalSettings.VolumeSetting.VOL_ON) {
+        if (volume == GlobalSettings.VolumeSetting.On) {
             if (m_bPlaying && !m_bRandom)
             {
                 audio.Play();
@@ -38,7 +38,7 @@ public class AmbientSound : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-    	if (m_bPlaying && m_bRandom && GlobalSettings.Volume == GlobalSettings.VolumeSetting.VOL_ON && !audio.isPlaying && !m_bMuted) {
+    	if (m_bPlaying && m_bRandom && GlobalSettings.Volume == GlobalSettings.VolumeSetting.On && !audio.isPlaying && !m_bMuted) {
     	    m_fTimeUntilNextPlay-=Time.deltaTime;
     	    
     	    if(m_fTimeUntilNextPlay<0)
@@ -62,7 +62,7 @@ public class AmbientSound : MonoBehaviour {
     	}
     	else
     	{
-            if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.VOL_ON) {
+            if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.On) {
                 audio.Play();
             }
         }

@@ -10,11 +10,7 @@ public class LocalizationSystem : MonoBehaviour
 	{
 		FRONTEND = 0,
 		TRC,
-		CREDITS,
-		Plural = FRONTEND,
-		Default = FRONTEND,
-		None = FRONTEND,
-		Text = FRONTEND
+		CREDITS
 	}
 
 	public enum LanguageType

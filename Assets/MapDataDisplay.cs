@@ -27,7 +27,7 @@ public class MapDataDisplay : MonoBehaviour {
         }
         
         string starText=m_TotalStars.ToString()+"/"+(levelCount*3).ToString();
-        string scoreText=LocalizationSystem.getSingleton.getLocalizedString("score",LocalizationSystem.LocalizedType.Plural)+": "+m_TotalScore.ToString("00000000");
+        string scoreText=LocalizationSystem.getSingleton.getLocalizedString("score",LocalizationSystem.LocalizedType.FRONTEND)+": "+m_TotalScore.ToString("00000000");
 
         starMesh.text=starText;
         starShadowMesh.text=starText;

@@ -79,7 +79,7 @@ public class MusicMgr : MonoBehaviour
 
     private void Start()
     {
-        float fVolume = GlobalSettings.Volume != GlobalSettings.VolumeSetting.FULL_VOLUME ? 0.0f : 1.0f;
+        float fVolume = GlobalSettings.Volume != GlobalSettings.VolumeSetting.On ? 0.0f : 1.0f;
         m_fVolume = fVolume; // master volume changes this value is used to retain volume
         SetCurrentVolume(fVolume);
     }
@@ -95,7 +95,7 @@ public class MusicMgr : MonoBehaviour
 
     private void VolumeEvent(GlobalSettings.VolumeSetting eVolume)
     {
-        if (eVolume == GlobalSettings.VolumeSetting.FULL_VOLUME)
+        if (eVolume == GlobalSettings.VolumeSetting.On)
         {
             m_fVolume = 1.0f;
             SetCurrentVolume(1.0f);
@@ -108,7 +108,7 @@ public class MusicMgr : MonoBehaviour
 
     public void EnsureStoppedIfDisabled()
     {
-        if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.FULL_VOLUME)
+        if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.On)
         {
             m_bIsPaused = false;
             StopNow();
@@ -117,7 +117,7 @@ public class MusicMgr : MonoBehaviour
 
     public void EnsurePlaying(MusicModeEnum eMusicMode)
     {
-        if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.FULL_VOLUME)
+        if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.On)
         {
             if (m_audioSource != null)
             {
@@ -260,7 +260,7 @@ public class MusicMgr : MonoBehaviour
 
                 m_audioSource.clip = m_listAudioClips[(int)eMusicMode];
                 SetCurrentVolume(0.0f);
-                if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.FULL_VOLUME && !Settings.LowSpec)
+                if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.On && !Settings.LowSpec)
                 {
                     m_audioSource.Play();
                     m_fFadeInSpeed = Mathf.Max(fFadeIn, fMIN_SPEED);
@@ -274,7 +274,7 @@ public class MusicMgr : MonoBehaviour
         if (m_bIsPaused)
         {
             m_bIsPaused = false;
-            if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.FULL_VOLUME)
+            if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.On)
             {
                 m_audioSource.Play();
             }

@@ -9,7 +9,7 @@ public class RotatedLettersText : MonoBehaviour {
     	    
 	// Use this for initialization
 	void Start () {
-		string strText = LocalizationSystem.getSingleton.getLocalizedString(m_TextID, LocalizationSystem.LocalizedType.Plural);
+		string strText = LocalizationSystem.getSingleton.getLocalizedString(m_TextID, LocalizationSystem.LocalizedType.FRONTEND);
 		int numLetters = strText.Length;
 		
 		GameObject []letterRoot = new GameObject[numLetters];

@@ -114,7 +114,7 @@ public class VolumeScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 	//Emit music notes
-	if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.VOL_OFF) {
+	if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off) {
 		fTimer+=Time.deltaTime;
 		//To create a uniforms wave of music notes, the system will emit a note every x amount of seconds
 

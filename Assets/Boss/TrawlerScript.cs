@@ -111,7 +111,7 @@ public class TrawlerScript : MonoBehaviour
         m_TrawlerAnim.Play("trawler_arrive");
         m_TrawlerAnim.CrossFade("trawler_bob", 5.0f);
         m_TrawlerChuggingAudio.pan = -1.0f;
-        if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.MUTE_ALL)
+        if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off)
         {
             m_TrawlerChuggingAudio.Play();
         }
@@ -155,7 +155,7 @@ public class TrawlerScript : MonoBehaviour
         m_GrumbleAnim.Play("Piccolo_Celebrate");
         m_PiccoloAnim.Play("Grumble_Celebrate");
         m_TrawlerChuggingAudio.pan = 0.0f;
-        if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.MUTE_ALL)
+        if (GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off)
         {
             m_TrawlerChuggingAudio.Play();
         }

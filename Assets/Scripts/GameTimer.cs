@@ -85,7 +85,7 @@ public class GameTimer : MonoBehaviour
             {
                 animation.Play();
             }
-            if (!audio.isPlaying && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Mute)
+            if (!audio.isPlaying && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off)
             {
                 audio.Play();
             }

@@ -11,13 +11,7 @@ public class GlobalSettings
 	{
 		On,
 		Off,
-		NumSettings,
-		VOL_ON = On,
-		FULL_VOLUME = On,
-		VOL_OFF = Off,
-		Mute = Off,
-		MUTE_ALL = Off,
-		SfxMusicOff = Off
+		NumSettings
 	}
 	
 	static VolumeSetting eVolumeSetting = VolumeSetting.On;

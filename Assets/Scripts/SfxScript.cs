@@ -39,7 +39,7 @@ public class SfxScript : MonoBehaviour
 		if ( bPlayClink )
 		{
 			// play clink sound
-			if ( gemClink != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Mute )
+			if ( gemClink != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off )
 			{
 				AudioSource.PlayClipAtPoint( gemClink, transform.position );
 			}
@@ -49,7 +49,7 @@ public class SfxScript : MonoBehaviour
 		if ( bPlaySwap )
 		{
 			// play swap sound
-			if ( swapGemSound != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Mute )
+			if ( swapGemSound != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off )
 			{
 				AudioSource.PlayClipAtPoint( swapGemSound, transform.position, 1.0f );
 			}
@@ -59,7 +59,7 @@ public class SfxScript : MonoBehaviour
 		if ( bPlayCatch )
 		{
 			// play normal catch sound
-			if ( catchGemSound != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Mute )
+			if ( catchGemSound != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off )
 			{
 				AudioSource.PlayClipAtPoint( catchGemSound, transform.position, 1.0f );
 			}

@@ -24,7 +24,7 @@ public class SoundUtil
 	
 	public static void PlaySFX( AudioClip audioClip, float fVolume )
 	{
-		if ( audioClip != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Mute )
+		if ( audioClip != null && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off )
 		{
 			AudioSource.PlayClipAtPoint( audioClip, Vector3.zero, fVolume );
 		}

@@ -10,7 +10,7 @@ public class TextUtil
 	{
 		// set text
 		textMesh.transform.localScale = Vector3.one;
-		textMesh.text = LocalizationSystem.getSingleton.getLocalizedString( stringID, LocalizationSystem.LocalizedType.Default );
+		textMesh.text = LocalizationSystem.getSingleton.getLocalizedString( stringID, LocalizationSystem.LocalizedType.FRONTEND );
 		textMesh.gameObject.SetActiveRecursively(true);
 		
 		Vector3 v3TextSize;

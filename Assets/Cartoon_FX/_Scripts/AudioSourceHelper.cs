@@ -114,7 +114,7 @@ public class AudioSourceHelper : MonoBehaviour
         {
             m_fSetVolume = 0.0f;
             m_Audio.volume = 0.0f;
-            if (!m_Audio.isPlaying && GlobalSettings.Volume != GlobalSettings.VolumeSetting.MUTE_ALL)
+            if (!m_Audio.isPlaying && GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off)
             {
                 m_Audio.Play();
             }

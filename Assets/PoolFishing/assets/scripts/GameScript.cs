@@ -4032,7 +4032,7 @@ public class GameScript : StateMachine<GameScript>
 			}
 			else
 			{
-				levelName = LocalizationSystem.getSingleton.getLocalizedString( Settings.CurrentLevel.Name, LocalizationSystem.LocalizedType.Text );
+				levelName = LocalizationSystem.getSingleton.getLocalizedString( Settings.CurrentLevel.Name, LocalizationSystem.LocalizedType.FRONTEND );
 			}
 			
 			entity.hudScript.ShowLevelNameMessage( true, levelName );

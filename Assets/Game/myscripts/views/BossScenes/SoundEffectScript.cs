@@ -14,7 +14,7 @@ public class SoundEffectScript : MonoBehaviour
 	
 	public void RestoreMusicVolume()
 	{
-		if (MusicMgr.getSingleton && (GlobalSettings.Volume != GlobalSettings.VolumeSetting.SfxMusicOff))
+		if (MusicMgr.getSingleton && (GlobalSettings.Volume != GlobalSettings.VolumeSetting.Off))
 		{
 			MusicMgr.getSingleton.Volume = 1.0f;
 		}
@@ -23,7 +23,7 @@ public class SoundEffectScript : MonoBehaviour
 
 	void Start()
 	{
-		if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.SfxMusicOff)
+		if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.Off)
 		{
 			return;
 		}
@@ -79,7 +79,7 @@ public class SoundEffectScript : MonoBehaviour
 	
 	public void PlaySoundEffect(int nPosition)
 	{
-		if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.SfxMusicOff)
+		if (GlobalSettings.Volume == GlobalSettings.VolumeSetting.Off)
 		{
 			return;
 		}

@@ -187,7 +187,7 @@ public class HudScript : MonoBehaviour
     static public string GetDayNumberString()
     {
         string stringKey = "day_0" + (Settings.Level + 1);
-        return LocalizationSystem.getSingleton.getLocalizedString(stringKey, LocalizationSystem.LocalizedType.None);
+        return LocalizationSystem.getSingleton.getLocalizedString(stringKey, LocalizationSystem.LocalizedType.FRONTEND);
     }
 
     public void setDay(int day)

@@ -45,7 +45,7 @@ public class TrawlerScript : MonoBehaviour
         list.Remove(m_GrumbleSwearingMesh);
         list.Remove(m_SinkingPiccoloGogglesMesh);
         meshes = list.ToArray();
-        m_Material = (Material)meshes[0].material;
+        m_Material = meshes[0].material;
         int count = meshes.Length;
         for (int i = 1; i < count; ++i)
         {

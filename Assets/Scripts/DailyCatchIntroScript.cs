@@ -159,7 +159,7 @@ public class DailyCatchIntroScript : StateMachine<DailyCatchIntroScript>
 			foreach (ActiveFish activeFish in lvl.ActiveFish)
 			{
 				int Index = activeFish.Fish.Index;
-				int Quantity = (int)activeFish.Quantity;
+				int Quantity = activeFish.Quantity;
 				if (Quantity > 0 && Index < maxFish)
 				{
 					ShowCatchItem(CatchItemsUsed, Quantity, Index, gems[Index].gemImage.renderer.sharedMaterial);

@@ -26,7 +26,7 @@ public class GameScript : StateMachine<GameScript>
 	private static Hash m_RestartHash = Hash.MakeHash( "Restart" );
 	private static Hash m_RecastHash = Hash.MakeHash( "Recast" );
 	
-	public int PoolSize { get { return (int)poolSize; } }
+	public int PoolSize { get { return poolSize; } }
 	
 	public override GameScript getOwner()
 	{
@@ -1149,7 +1149,7 @@ public class GameScript : StateMachine<GameScript>
 				
 				if ( af.Quantity > 0 )
 				{
-					dailyCatch.addFishToCatch( af.Fish.Index, (int)af.Quantity );
+					dailyCatch.addFishToCatch( af.Fish.Index, af.Quantity );
 				}
 			}
 
@@ -1897,7 +1897,7 @@ public class GameScript : StateMachine<GameScript>
 		CellScript testCell;
 		for( int i = leftBorder; i <= rightBorder; ++i )
 		{
-			testCell = ( CellScript ) getCell( i, y );
+			testCell = getCell( i, y );
 			if( testCell.gem != null && testCell.gem.gemType == cell.gem.gemType &&
 				( !testCell.gem.isAnimating() || testCell == cell ) )
 			{
@@ -1917,7 +1917,7 @@ public class GameScript : StateMachine<GameScript>
 		numMatched = 0;
 		for( int i = upBorder; i <= downBorder; ++i )
 		{
-			testCell = ( CellScript ) getCell( x, i );
+			testCell = getCell( x, i );
 			if( testCell.gem != null && testCell.gem.gemType == cell.gem.gemType &&
 				( !testCell.gem.isAnimating() || testCell == cell ) )
 			{
@@ -2758,8 +2758,8 @@ public class GameScript : StateMachine<GameScript>
 				{
 					gemRow.addGem( rowOfGems[i] );
 				
-					( (CellScript)rowOfGems[i] ).rows[ ((CellScript)rowOfGems[i]).rowCount ] = gemRow;
-					( (CellScript)rowOfGems[i] ).rowCount ++;
+					rowOfGems[i].rows[ rowOfGems[i].rowCount ] = gemRow;
+					rowOfGems[i].rowCount ++;
 				}
 				
 				rowCount ++;
@@ -2944,7 +2944,7 @@ public class GameScript : StateMachine<GameScript>
 							}
 						}
 					
-						CellScript destination = ( CellScript ) getCell( col, row - freeSpaces );
+						CellScript destination = getCell( col, row - freeSpaces );
 						
 						GemScript curGem = topCell.gem;
 						topCell.gem = null;
@@ -2960,7 +2960,7 @@ public class GameScript : StateMachine<GameScript>
 				{
 					int startRow = gridSize - freeSpaces;
 					
-					CellScript destinationCell = (CellScript)getCell( col, startRow );
+					CellScript destinationCell = getCell( col, startRow );
 					GemScript newGem = addGem( destinationCell );
 					if ( newGem != null )
 					{
@@ -3024,7 +3024,7 @@ public class GameScript : StateMachine<GameScript>
 			{
 				int startRow = gridSize - freeSpaces;
 				
-				CellScript destinationCell = (CellScript)getCell( col, startRow );
+				CellScript destinationCell = getCell( col, startRow );
 				GemScript newGem = addGem( destinationCell );
 				if ( newGem != null )
 				{
@@ -3507,7 +3507,7 @@ public class GameScript : StateMachine<GameScript>
 				for(int j = 0;j < 8; j ++)
 				{
 					int index = j + i * 8;
-					CellScript cell = (CellScript)cells[index];
+					CellScript cell = cells[index];
 					
 					index = j + ( ( 7 - i ) * 8 );
 					

@@ -39,7 +39,7 @@ public class MainMenu : MonoBehaviour {
 
     private void ShowTrophies()
     {
-        int numLocations = Mathf.Min(m_Trophies.Length, 4);
+        int numLocations = Mathf.Min(m_Trophies.Length, (int)Settings.Locations.NumLocations);
         for (int i = 0; i < numLocations; ++i)
         {
             bool bAwardTrophy = Settings.progressionData.IsLocationTrophyAwarded(i);

@@ -9,10 +9,10 @@ public class PauseMenuScript : MonoBehaviour {
 	}
 
     void OnEnable () {
-    Application.targetFrameRate = 60;    
+    Application.targetFrameRate = Settings.PausedTargetFrameRate;    
     }
     void OnDisable () {
-    Application.targetFrameRate = 60;    
+    Application.targetFrameRate = Settings.DefaultTargetFrameRate;    
     }
     
     //Menu Item functions

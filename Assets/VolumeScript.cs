@@ -74,7 +74,7 @@ public class VolumeScript : MonoBehaviour {
 	private void OnVolume(FrontEndItem item) {
 		FrontEndButton feButton = (FrontEndButton)item;
 
-        GlobalSettings.Volume=(GlobalSettings.VolumeSetting)(((int)(GlobalSettings.Volume+1))%2);
+        GlobalSettings.Volume=(GlobalSettings.VolumeSetting)(((int)(GlobalSettings.Volume+1))%(int)GlobalSettings.VolumeSetting.NumSettings);
 	    feButton.upMaterial.mainTexture=m_VolumeTextures[(int)GlobalSettings.Volume];
 	    
         if(MusicMgr.getSingleton!=null)

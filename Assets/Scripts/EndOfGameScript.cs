@@ -21,7 +21,7 @@ public class EndOfGameScript : MonoBehaviour
     {
         gameObject.SetActiveRecursively(true);
         m_ButtonSelected = eAction.None;
-        Application.targetFrameRate = 60;
+        Application.targetFrameRate = Settings.PausedTargetFrameRate;
 
         m_fInitialPause = 1.0f;
     }

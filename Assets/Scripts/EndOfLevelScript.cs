@@ -514,7 +514,7 @@ public class EndOfLevelScript : StateMachine<EndOfLevelScript>
         //
         public override void Enter(EndOfLevelScript entity)
         {
-            Application.targetFrameRate = 60;
+            Application.targetFrameRate = Settings.PausedTargetFrameRate;
         }
 
         //

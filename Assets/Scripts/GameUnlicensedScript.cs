@@ -16,7 +16,7 @@ public class GameUnlicensedScript : MonoBehaviour
     {
         gameObject.SetActiveRecursively(true);
         m_ButtonSelected = eAction.None;
-        Application.targetFrameRate = 60;
+        Application.targetFrameRate = Settings.PausedTargetFrameRate;
     }
 
 

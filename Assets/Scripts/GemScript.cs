@@ -10,7 +10,7 @@ public class GemRow
 
 	public GemRow()
 	{
-		cells = new CellScript[8];
+		cells = new CellScript[GameScript.gridSize];
 	}
 
 	public void reset()

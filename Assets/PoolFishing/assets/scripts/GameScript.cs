@@ -265,7 +265,7 @@ public class GameScript : StateMachine<GameScript>
 			rows[i] = new GemRow();
 		}
 
-		m_CellForBombPos = new CellScript[ 8 * 8 ];
+		m_CellForBombPos = new CellScript[ gridSize * gridSize ];
 	}
 	
 	public BombsBobbingUpAnim BombsBobbingUpAnim;
@@ -620,7 +620,7 @@ public class GameScript : StateMachine<GameScript>
 			}
 			
 			if ( ( m_LobsterPots != null ) &&
-				 ( m_LobsterPots.Length == 8 ) )
+				 ( m_LobsterPots.Length == gridSize ) )
 			{
 				for ( int col = 0; col < gridSize; ++col )
 				{
@@ -645,7 +645,7 @@ public class GameScript : StateMachine<GameScript>
 			
 			if( Settings.LowSpec == true) 
 			{
-				for( int i = 0; i < 8 * 8 ; ++i )
+				for( int i = 0; i < gridSize * gridSize ; ++i )
 				{
 					ParticleEmitter emitter = cells[i].bubblesEffect;
 					emitter.minEmission /= 4;
@@ -666,9 +666,9 @@ public class GameScript : StateMachine<GameScript>
 	private void ShowLobsterPots( bool bShow )
 	{
 		if ( ( m_LobsterPots != null ) &&
-			 ( m_LobsterPots.Length == 8 ) )
+			 ( m_LobsterPots.Length == gridSize ) )
 		{
-			const int numCols = 8;
+			const int numCols = gridSize;
 			for ( int col = 0; col < numCols; ++col )
 			{
 				LobsterPot curPot = m_LobsterPots[col];				
@@ -749,7 +749,7 @@ public class GameScript : StateMachine<GameScript>
 			}
 			
 			
-			if ( Settings.Location == 0 )
+			if ( Settings.Location == Settings.Locations.MiamiKeys )
 			{
 				Tutorial( TutorialHud.eTutorialID.Tut02_GadgetLaunched, cell );
 			}
@@ -1500,7 +1500,7 @@ public class GameScript : StateMachine<GameScript>
 		{
 			m_fHintShownTime += Time.deltaTime;
 			
-			if ( ( Settings.Location == 0 ) &&
+			if ( ( Settings.Location == Settings.Locations.MiamiKeys ) &&
 				 ( Settings.Level >= 3 ) && 
 				 ( m_fHintShownTime > 5.0f ) && 
 				 ( m_HintCell != null ) )
@@ -2028,8 +2028,8 @@ public class GameScript : StateMachine<GameScript>
 				}
 				else
 				{
-					if ( ( rowType >= 2.0f * 100.0f ) &&
-						 ( (int)gemType < 2.0f * 100.0f ) )
+					if ( ( rowType >= (int)GemType.SpecialGem ) &&
+						 ( gemType < GemType.SpecialGem ) )
 					{
 						rowType = (int)gemType;
 					}
@@ -2072,8 +2072,8 @@ public class GameScript : StateMachine<GameScript>
 				}
 				else
 				{
-					if ( ( rowType >= 2.0f * 100.0f ) &&
-						 ( (int)gemType < 2.0f * 100.0f ) )
+					if ( ( rowType >= (int)GemType.SpecialGem ) &&
+						 ( gemType < GemType.SpecialGem ) )
 					{
 						rowType = (int)gemType;
 					}
@@ -2173,7 +2173,7 @@ public class GameScript : StateMachine<GameScript>
 	
 	private bool checkForTwoBombs()
 	{
-		const int numBombRows = 8;
+		const int numBombRows = gridSize;
 		const int numRowsToCheck = numBombRows + 4;
 		uint[] bitCol = new uint[numRowsToCheck];
 		
@@ -2215,7 +2215,7 @@ public class GameScript : StateMachine<GameScript>
 		int[] warningCounts = new int[3];
 		
 		int cellPosFlat = 0;
-		for ( int row = 0; row < 8; ++row )
+		for ( int row = 0; row < numBombRows; ++row )
 		{
 			uint bomb_row = bitCol[row];
 			uint bomb_row_adj_up = bitCol[row + 2];
@@ -2453,7 +2453,7 @@ public class GameScript : StateMachine<GameScript>
 				break;
 			}
 			
-			if ( Settings.Location == 0 )
+			if ( Settings.Location == Settings.Locations.MiamiKeys )
 			{
 				GameObject contextObj = itemPalette.GetTutorialContextObj( itemType );
 				Tutorial( TutorialHud.eTutorialID.Tut01_GadgetEarned, contextObj );
@@ -3484,7 +3484,7 @@ public class GameScript : StateMachine<GameScript>
 				
 				++m_ResetBoardCount;
 
-				if ( ( Settings.Location == 0 ) &&
+				if ( ( Settings.Location == Settings.Locations.MiamiKeys ) &&
 					 ( Settings.Level == 1 ) )
 				{
 					Tutorial( TutorialHud.eTutorialID.Tut03a_RecastEarned, hudScript.m_RecastButton.gameObject );
@@ -3499,17 +3499,17 @@ public class GameScript : StateMachine<GameScript>
 	
 	void addRocks()
 	{
-		if( rocks != null && rocks.Length == 8*8 )
+		if( rocks != null && rocks.Length == gridSize * gridSize )
 		{
 			int rock_count = m_CurLevelItems.m_Rocks.Length;
-			for(int i = 0;i < 8; i ++)
+			for(int i = 0;i < gridSize; i ++)
 			{
-				for(int j = 0;j < 8; j ++)
+				for(int j = 0;j < gridSize; j ++)
 				{
-					int index = j + i * 8;
+					int index = j + i * gridSize;
 					CellScript cell = cells[index];
 					
-					index = j + ( ( 7 - i ) * 8 );
+					index = j + ( ( 7 - i ) * gridSize );
 					
 					if( rocks[ index ] != 0 && cell != null )
 					{
@@ -3582,7 +3582,7 @@ public class GameScript : StateMachine<GameScript>
 	private void AddGridItems()
 	{
 		m_Platforms = new List<MovingPlatform>();
-		m_PlatformsWaiting = new MovingPlatform[8,2];
+		m_PlatformsWaiting = new MovingPlatform[gridSize,2];
 		
 		List<GridItem> gridItems = Settings.CurrentLevel.GridItems;
 		
@@ -3592,7 +3592,7 @@ public class GameScript : StateMachine<GameScript>
 			if( gridItem.Type == GridItem.eType.Candidate )
 			{
 				// note rows listed in reverse order
-				int index = gridItem.GridPosX + ( ( 7 - gridItem.GridPosY ) * 8 );
+				int index = gridItem.GridPosX + ( ( 7 - gridItem.GridPosY ) * gridSize );
 				cell = cells[ index ];
 				
 				if ( cell.gem != null )
@@ -3606,11 +3606,11 @@ public class GameScript : StateMachine<GameScript>
 			else if ( gridItem.Type == GridItem.eType.IceBlockFish )
 			{
 				if ( ( gridItem.GridPosX >= 0 ) &&
-					 ( gridItem.GridPosX < 8 ) &&
+					 ( gridItem.GridPosX < gridSize ) &&
 					 ( gridItem.GridPosY >= 0 ) &&
-					 ( gridItem.GridPosY < 8 ) )
+					 ( gridItem.GridPosY < gridSize ) )
 				{
-					int index = gridItem.GridPosX + ( ( 7 - gridItem.GridPosY ) * 8 );
+					int index = gridItem.GridPosX + ( ( 7 - gridItem.GridPosY ) * gridSize );
 					cell = cells[ index ];
 					
 					if ( cell.gem != null )
@@ -3621,7 +3621,7 @@ public class GameScript : StateMachine<GameScript>
 				}
 				
 				MovingPlatform curPlatform = new MovingPlatform();
-				curPlatform.Init( gridItem, 8, this );
+				curPlatform.Init( gridItem, gridSize, this );
 				m_Platforms.Add( curPlatform );
 				
 				// Check for platforms entering grid at start of level
@@ -3948,7 +3948,7 @@ public class GameScript : StateMachine<GameScript>
 			
 			entity.hudScript.HideHUDItems();
 			
-			Application.targetFrameRate = 60;
+			Application.targetFrameRate = Settings.DefaultTargetFrameRate;
 			
 			entity.m_BombWarningSounds.ResetWarningSound();
 			
@@ -4069,7 +4069,7 @@ public class GameScript : StateMachine<GameScript>
 			entity.hudScript.FadeInHUD();
 			entity.hudScript.UpdateFadeInHUD();
 			
-			if ( ( Settings.Location == 0 ) &&
+			if ( ( Settings.Location == Settings.Locations.MiamiKeys ) &&
 				 ( Settings.Level == 0 ) )
 			{
 				GameObject contextObj = entity.hudScript.m_DailyCatch.GetTutorialContextObj();
@@ -4082,12 +4082,12 @@ public class GameScript : StateMachine<GameScript>
 	{
 		public override void Enter( GameScript entity )
 		{
-			if ( ( Settings.Location == 0 ) &&
+			if ( ( Settings.Location == Settings.Locations.MiamiKeys ) &&
 				 ( Settings.Level == 1 ) )
 			{
 				entity.Tutorial( TutorialHud.eTutorialID.Tut03_MultipleMines, (GameObject)null );
 			}
-			else if ( ( Settings.Location == 0 ) &&
+			else if ( ( Settings.Location == Settings.Locations.MiamiKeys ) &&
 					  ( Settings.Level == 2 ) )
 			{
 				entity.Tutorial( TutorialHud.eTutorialID.Tut04_RecastIntro, (GameObject)null );
@@ -4476,17 +4476,17 @@ public class GameScript : StateMachine<GameScript>
 			
 			if ( action == EndOfLevelScript.eAction.ReturnToMap )
 			{
-				Application.targetFrameRate = 60;
+				Application.targetFrameRate = Settings.DefaultTargetFrameRate;
 				entity.ShowLoadingScreen( "Frontend Scene" );
 			}
 			else if ( action == EndOfLevelScript.eAction.Retry )
 			{
-				Application.targetFrameRate = 60;
+				Application.targetFrameRate = Settings.DefaultTargetFrameRate;
 				entity.ChangeState( GameScript.StartGame );
 			}
 			else if ( action == EndOfLevelScript.eAction.NextDay )
 			{
-				Application.targetFrameRate = 60;
+				Application.targetFrameRate = Settings.DefaultTargetFrameRate;
 				
 				Progression.LevelProgress levelProgress = Settings.progressionData.getLevelProgress( Settings.CurrentLevel );
 				if ( Settings.progressionData.IsFinalLevelAtLocation( levelProgress ) == true )
@@ -4495,7 +4495,7 @@ public class GameScript : StateMachine<GameScript>
 					{
 						entity.ChangeState( GameScript.GameUnlicensed );
 					}
-					else if ( (int)Settings.Location < 3 )
+					else if ( Settings.Location < Settings.Locations.Antarctic )
 					{
 						Settings.SetLocationAndReturnMapScreen( (Settings.Locations)( (int)Settings.Location + 1 ) );
 						Settings.Level = 0;
@@ -4541,7 +4541,7 @@ public class GameScript : StateMachine<GameScript>
 			
 			if ( action == EndOfGameScript.eAction.ReturnToMap )
 			{
-				Application.targetFrameRate = 60;
+				Application.targetFrameRate = Settings.DefaultTargetFrameRate;
 				entity.ShowLoadingScreen( "Frontend Scene" );
 			}
 		}
@@ -4567,7 +4567,7 @@ public class GameScript : StateMachine<GameScript>
 			
 			if ( action == GameUnlicensedScript.eAction.ReturnToMap )
 			{
-				Application.targetFrameRate = 60;
+				Application.targetFrameRate = Settings.DefaultTargetFrameRate;
 				entity.ShowLoadingScreen( "Frontend Scene" );
 			}
 		}

@@ -93,7 +93,7 @@ public class ItemPaletteScript : MonoBehaviour
 		}
 
 		m_fTimeSinceGadgetUsed += Time.deltaTime;
-		if (bHoldingCharges && m_GameScript != null && Settings.Location == 0 &&
+		if (bHoldingCharges && m_GameScript != null && Settings.Location == Settings.Locations.MiamiKeys &&
 			m_fTimeSinceGadgetUsed > m_fUnusedGadgetsTime &&
 			m_GameScript.GetTimeSinceTutorialShown() > m_fUnusedGadgetsTime)
 		{

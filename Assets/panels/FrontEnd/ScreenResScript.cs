@@ -23,9 +23,8 @@ public class ScreenResScript : MonoBehaviour
 		if ( (screenCamera != null) && (textMesh != null) )
 		{
 			UpdateAverageFPS();
-			float averageFPS = m_AverageFPS;
 
-		    textMesh.text = screenCamera.pixelWidth.ToString() + " x " + screenCamera.pixelHeight.ToString() + " x " + screenCamera.aspect.ToString() + "  " + Screen.width.ToString() + " x " + Screen.height.ToString() + "  fps: " + ((int)averageFPS) + "\n" + m_ScreenResName;
+		    textMesh.text = screenCamera.pixelWidth.ToString() + " x " + screenCamera.pixelHeight.ToString() + " x " + screenCamera.aspect.ToString() + "  " + Screen.width.ToString() + " x " + Screen.height.ToString() + "  fps: " + ((int)m_AverageFPS) + "\n" + m_ScreenResName;
 		}
 	}
 

@@ -99,8 +99,8 @@ public class HudScript : MonoBehaviour
 			list.AddRange(componentsInChildren);
 		}
 		m_HUDMeshesForFade = list.ToArray();
-		int num = m_HUDMeshesForFade.Length;
-        for (int i = 0; i < num; i++)
+		int numRenderers = m_HUDMeshesForFade.Length;
+        for (int i = 0; i < numRenderers; i++)
         {
             MeshRenderer meshRenderer = m_HUDMeshesForFade[i];
             Material sharedMaterial = meshRenderer.sharedMaterial;
@@ -111,15 +111,15 @@ public class HudScript : MonoBehaviour
         }
 
         m_HUDTextMaterial = m_HUDTextForFade[0].material;
-		num = m_HUDTextForFade.Length;
-		for (int j = 1; j < num; j++)
+		numRenderers = m_HUDTextForFade.Length;
+		for (int j = 1; j < numRenderers; j++)
 		{
 			m_HUDTextForFade[j].sharedMaterial = m_HUDTextMaterial;
 		}
 
         m_HUDTextShadowMaterial = m_HUDTextShadowForFade[0].material;
-		num = m_HUDTextShadowForFade.Length;
-		for (int k = 1; k < num; k++)
+		numRenderers = m_HUDTextShadowForFade.Length;
+		for (int k = 1; k < numRenderers; k++)
 		{
 			m_HUDTextShadowForFade[k].sharedMaterial = m_HUDTextShadowMaterial;
 		}

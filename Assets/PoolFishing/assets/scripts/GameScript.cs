@@ -3509,7 +3509,7 @@ public class GameScript : StateMachine<GameScript>
 					int index = j + i * gridSize;
 					CellScript cell = cells[index];
 					
-					index = j + ( ( 7 - i ) * gridSize );
+					index = j + ( ( gridSize - 1 - i ) * gridSize );
 					
 					if( rocks[ index ] != 0 && cell != null )
 					{
@@ -3592,7 +3592,7 @@ public class GameScript : StateMachine<GameScript>
 			if( gridItem.Type == GridItem.eType.Candidate )
 			{
 				// note rows listed in reverse order
-				int index = gridItem.GridPosX + ( ( 7 - gridItem.GridPosY ) * gridSize );
+				int index = gridItem.GridPosX + ( ( gridSize - 1 - gridItem.GridPosY ) * gridSize );
 				cell = cells[ index ];
 				
 				if ( cell.gem != null )
@@ -3610,7 +3610,7 @@ public class GameScript : StateMachine<GameScript>
 					 ( gridItem.GridPosY >= 0 ) &&
 					 ( gridItem.GridPosY < gridSize ) )
 				{
-					int index = gridItem.GridPosX + ( ( 7 - gridItem.GridPosY ) * gridSize );
+					int index = gridItem.GridPosX + ( ( gridSize - 1 - gridItem.GridPosY ) * gridSize );
 					cell = cells[ index ];
 					
 					if ( cell.gem != null )
@@ -3629,11 +3629,11 @@ public class GameScript : StateMachine<GameScript>
 				{
 					if ( gridItem.GridPosX < 0 )
 					{
-						m_PlatformsWaiting[7 - gridItem.GridPosY, 0] = curPlatform;
+						m_PlatformsWaiting[gridSize - 1 - gridItem.GridPosY, 0] = curPlatform;
 					}
 					else
 					{
-						m_PlatformsWaiting[7 - gridItem.GridPosY, 1] = curPlatform;
+						m_PlatformsWaiting[gridSize - 1 - gridItem.GridPosY, 1] = curPlatform;
 					}
 				}
 			}
